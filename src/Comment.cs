@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Comment : MonoBehaviour
+{
+    [SerializeField, TextArea]
+    private string comment;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DontDestroyOnLoad : MonoBehaviour
+{
+    void Start()
+    {
+        // Keeps this object alive across scene loads, including reloads from RestartScene.
+        DontDestroyOnLoad(gameObject);
+    }
+}

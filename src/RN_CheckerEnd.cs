@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RN_CheckerEnd : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
