@@ -4,9 +4,9 @@ using UnityEngine;
 public enum buffType
 {
     none,
-    buff0,
-    buff1,
-    buff2
+    speedUp,
+    vertigo,
+    autoChange
 }
 
 public class BuffManager : MonoBehaviour

@@ -128,11 +128,6 @@ public class FollowGameObject : MonoBehaviour
                 PositionTarget.x = PositionTarget.x * LimitXFactor;
             }
 
-            if (LimitX)
-            {
-                PositionTarget.x = PositionTarget.x * LimitXFactor;
-            }
-
             if (X == false || (OneWay_X == true && (PositionTarget.x < transform.position.x)))
             {
                 PositionTarget.x = transform.position.x;

@@ -114,6 +114,18 @@ public class GameControlleur : MonoBehaviourSingleton<GameControlleur>
 
     private void Update()
     {
+        // The camera noise shakes at amplitudeScreenShake for durationScreenShake seconds, then stops.
+        if (cameraShakeActivate)
+        {
+            cinemachineBasicMulti.m_AmplitudeGain = amplitudeScreenShake;
+            tmpShakeDuration += Time.deltaTime;
+            if (tmpShakeDuration >= durationScreenShake)
+            {
+                cinemachineBasicMulti.m_AmplitudeGain = 0;
+                tmpShakeDuration = 0;
+                cameraShakeActivate = false;
+            }
+        }
     }
 
     public void ActivateScreenShake()

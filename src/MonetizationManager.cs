@@ -295,6 +295,7 @@ public class MonetizationManager : MonoBehaviour
     {
         lastRewardTypeShowing = type;
         lastRewardedButtonClicked = buttonClicked;
+        WBManager.Instance.ShowRewardVideo(type, ok => { hasCompletedLastRewarded = ok; TryReward(); });
     }
 
     public void Editor_ValidateRewarded()

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class RN_HeroSwitchZone : MonoBehaviour
 {
-    [SerializeField] private Superhero _heroToSwitchTo;
+    [SerializeField] private SuperHero _heroToSwitchTo;
     /// <summary>
     /// Only Player-tagged colliders switch heroes. Entering as the same hero does nothing.
     /// </summary>

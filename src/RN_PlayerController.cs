@@ -229,7 +229,7 @@ public class RN_PlayerController : MonoBehaviour
         _timer += Time.deltaTime;
 
         // Aquaman fires a haptic about every 0.1 s. OnHeroSwitch restarts this interval.
-        if (_PlayerModelSwitcher.CurrentHero == Superhero.Aquaman && _timer > 0.1f)
+        if (_PlayerModelSwitcher.CurrentHero == SuperHero.Aquaman && _timer > 0.1f)
         {
             MoreMountains.NiceVibrations.MMVibrationManager.TransientHaptic(0.3f,0.6f,false);
             _timer = 0;

@@ -21,7 +21,7 @@ public class RN_PlayerModelSwitcher : MonoBehaviour
     /// <summary>
     /// _currentModel is set in Start, so this needs Start to have run.
     /// </summary>
-    public Superhero CurrentHero => _currentModel.SuperHero;
+    public SuperHero CurrentHero => _currentModel.SuperHero;
 
     private void Awake()
     {
@@ -34,7 +34,7 @@ public class RN_PlayerModelSwitcher : MonoBehaviour
     }
 
 
-    public void SwitchSuperHero(Superhero superHeroToSwitchTo)
+    public void SwitchSuperHero(SuperHero superHeroToSwitchTo)
     {
         if (_currentModel.SuperHero == superHeroToSwitchTo)
         {

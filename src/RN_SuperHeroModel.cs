@@ -6,8 +6,8 @@ using UnityEngine;
 public class RN_SuperHeroModel : MonoBehaviour
 {
     [SerializeField] private Animator _heroAnimator;
-    [SerializeField] private Superhero _superHero;
+    [SerializeField] private SuperHero _superHero;
 
-    public Superhero SuperHero => _superHero;
+    public SuperHero SuperHero => _superHero;
     public Animator HeroAnimator => _heroAnimator;
 }
