@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Switches the game's screens. panels holds one GameObject per UIPanelName, at the enum's index.
+/// Switches the game's screens. panels holds one GameObject per UIPanelName, at the enum's index;
+/// a scene leaves empty the slots of screens it does not have.
 /// </summary>
 public class UIController : MonoBehaviourSingleton<UIController>
 {
@@ -36,7 +37,7 @@ public class UIController : MonoBehaviourSingleton<UIController>
     {
         foreach (GameObject panel in panels)
         {
-            RectTransform rect = panel.GetComponent<RectTransform>();
+            RectTransform rect = panel != null ? panel.GetComponent<RectTransform>() : null;
             if (rect != null)
                 rect.offsetMin = new Vector2(rect.offsetMin.x, offset);
         }
@@ -53,7 +54,7 @@ public class UIController : MonoBehaviourSingleton<UIController>
         {
             for (int i = 0; i < panels.Length; i++)
             {
-                if (i != (int)panelName)
+                if (i != (int)panelName && panels[i] != null)
                     panels[i].SetActive(false);
             }
         }

@@ -510,7 +510,7 @@ namespace UnityEngine
             if (from is Behaviour b) ((Behaviour)to).enabled = b.enabled;
             for (Type t = from.GetType(); !EngineBase(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized) f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
         }
 
         // Objects are remapped into the copy; arrays, lists, dictionaries and [Serializable] (or engine) classes of
@@ -539,7 +539,7 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in (IDictionary)v) d[CopyValue(e.Key, map, depth + 1)] = CopyValue(e.Value, map, depth + 1);
                 return d;
             }
-            if (t.Assembly != typeof(Object).Assembly || !(t.IsSerializable || (t.Namespace ?? "").StartsWith("UnityEngine"))) return v;
+            if (t.Assembly != typeof(Object).Assembly || !(t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace ?? "").StartsWith("UnityEngine"))) return v;
             object copy = RuntimeHelpers.GetUninitializedObject(t);
             for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                 foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -46,12 +46,10 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public float maxAngularVelocity { get; set; } = 7f;
-        public bool useGravity { get; set; } = true;   // kept, no gravity is simulated
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
+        const float AngularDrag = 0.05f, MaxAngularVelocity = 7f;   // the engine's defaults
         bool moveQueued;
         Vector3 movePos;
 
@@ -92,10 +90,10 @@ namespace UnityEngine
                 return;
             }
             velocity = Freeze(velocity, constraints, 0) * (1f / (1f + drag * dt));
-            Vector3 w = Freeze(angularVelocity, constraints, 3) * (1f / (1f + angularDrag * dt));
-            if (w.magnitude > maxAngularVelocity)
+            Vector3 w = Freeze(angularVelocity, constraints, 3) * (1f / (1f + AngularDrag * dt));
+            if (w.magnitude > MaxAngularVelocity)
             {
-                w = w.normalized * maxAngularVelocity;
+                w = w.normalized * MaxAngularVelocity;
             }
             angularVelocity = w;
             transform.position += velocity * dt;
@@ -127,7 +125,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct LayerMask

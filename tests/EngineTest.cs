@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+// Base of every test: a fresh engine world with its own save folder, and helpers that build objects the way
+// a scene's inspector does (fields set before Awake). Tests run one at a time: the engine's state is global.
+public abstract class EngineTest : IDisposable
+{
+    protected readonly List<string> Logs = new List<string>();
+    readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    protected EngineTest()
+    {
+        EngineHost.Reset();
+        EngineHost.LogToConsole = false;
+        EngineHost.SetPersistentDataPath(dir);
+        Application.logMessageReceived += (msg, stack, type) => Logs.Add(type + ": " + msg);
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        if (Directory.Exists(dir))
+            Directory.Delete(dir, true);
+    }
+
+    // Runs build as a scene load does: Awake and OnEnable wait until every field is set.
+    protected static void Scene(Action build) => EngineHost.Build(build);
+
+    protected static GameObject Obj(string name, GameObject parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+            go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    // A component on a new object (child of parent when given), with set applied like the inspector.
+    protected static T Add<T>(string name, Action<T> set = null, GameObject parent = null) where T : Component
+    {
+        T c = Obj(name, parent).AddComponent<T>();
+        set?.Invoke(c);
+        return c;
+    }
+
+    protected static void Frames(int n, float dt = 1f / 60f)
+    {
+        for (int i = 0; i < n; i++)
+            EngineHost.Step(dt);
+    }
+
+    protected static void Seconds(float s, float dt = 1f / 60f) => Frames((int)Math.Ceiling(s / dt - 1e-4), dt);
+}
