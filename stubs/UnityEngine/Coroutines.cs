@@ -17,31 +17,21 @@ namespace UnityEngine
     // Resumes after the frame's LateUpdate.
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    // Waits while keepWaiting is true (checked once per frame).
-    public abstract class CustomYieldInstruction : IEnumerator
+    // Resumes after this many seconds of unscaled time (run as a nested enumerator that waits out the time).
+    public class WaitForSecondsRealtime : IEnumerator
     {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    // Resumes after this many seconds of unscaled time.
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        internal double end = -1;
+        double end = -1;
         public float waitTime { get; set; }
         public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public object Current => null;
+        public void Reset() { end = -1; }
 
-        public override bool keepWaiting
+        public bool MoveNext()
         {
-            get
-            {
-                if (end < 0) end = Time.realtimeD + waitTime;
-                if (Time.realtimeD < end) return true;
-                end = -1;
-                return false;
-            }
+            if (end < 0) end = Time.realtimeD + waitTime;
+            if (Time.realtimeD < end) return true;
+            end = -1;
+            return false;
         }
     }
 

@@ -127,9 +127,13 @@ namespace UnityEngine
             return n;
         }
 
-        // Drops every object at once (no messages), scenes, input, time and the quit request; then raises OnReset.
+        // Destroys every object at once (OnDisable/OnDestroy sent, as when play stops), drops scenes, input, time and
+        // the quit request; then raises OnReset.
         public static void Reset()
         {
+            deferDepth = 0;
+            foreach (GameObject g in objects.ToArray())
+                if (!g.destroyed && g.transform.par is null) DestroyNow(g);
             foreach (GameObject g in objects)
             {
                 g.destroyed = true;
@@ -380,7 +384,7 @@ namespace UnityEngine
             }
         }
 
-        // Runs the coroutine to its next yield. A yielded IEnumerator (also a CustomYieldInstruction) is run
+        // Runs the coroutine to its next yield. A yielded IEnumerator (also WaitForSecondsRealtime) is run
         // first, on the coroutine's stack; when it ends, the outer one carries on at once.
         internal static void Advance(Coroutine co)
         {
