@@ -108,15 +108,24 @@ namespace UnityEngine
             invokes.RemoveAll(v => v.dead);
         }
 
-        // Steps until a quit request (then sends OnApplicationQuit and saves PlayerPrefs); returns the frames run.
+        // Like the player's launch: builds the first scene at once, before the first frame.
+        public static void LoadFirstScene(int buildIndex)
+        {
+            RequestLoad(buildIndex, null);
+            ProcessLoad();
+        }
+
+        // Steps until a quit request, finishing the frame in which it came (a request from the first scene's Awake
+        // still lets the first frame run); then sends OnApplicationQuit and saves PlayerPrefs. Returns the frames run.
         public static int RunUntilQuit(int maxFrames, float dt = 1f / 60f)
         {
             int n = 0;
-            while (n < maxFrames && !QuitRequested)
+            do
             {
                 Step(dt);
                 n++;
             }
+            while (n < maxFrames && !QuitRequested);
             if (QuitRequested && !quitNotified)
             {
                 quitNotified = true;
