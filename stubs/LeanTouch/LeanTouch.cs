@@ -36,6 +36,9 @@ namespace Lean.Touch
             EngineHost.OnReset += () => { last = before = new Sample(); Fingers.Clear(); };
         }
 
+        // Touched by LeanFingerFilter's static constructor so the frame sampling is hooked before the first drag.
+        internal static void Hook() { }
+
         public static float ScalingFactor { get { return Screen.height > 0 ? ReferenceHeight / Screen.height : 1f; } }
 
         static void EndFrame()
@@ -64,6 +67,8 @@ namespace Lean.Touch
     public class LeanFingerFilter
     {
         public bool IgnoreStartedOverGui;
+
+        static LeanFingerFilter() { LeanTouch.Hook(); }
 
         public LeanFingerFilter(bool ignoreStartedOverGui)
         {
