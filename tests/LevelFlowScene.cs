@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Cinemachine;
 using TMPro;
 using UnityEngine;
@@ -7,29 +8,17 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
-// The level flow as the scenes join it, fields set like the inspector: the kept WBManager object (channel, data,
-// buffs, audio, float text) and the main scene (build index 1, "Main"): UI panels, GameManager, three levels and a
-// bonus, hero buttons, player and rivals (their controllers unticked), GameControlleur, title, WbUIMain and its buff panel.
+// The level flow's scenes set up like the inspector: the kept WB object, then the main scene (index 1, "Main").
 public abstract class LevelFlowScene : EngineTest, IDisposable
 {
     protected static readonly SuperHero[] H = { SuperHero.Flash, SuperHero.Hulk, SuperHero.Spiderman };
     protected readonly Sprite[] icons = { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-    protected readonly VideoClip[] clips = { new VideoClip { length = 9 }, new VideoClip(), new VideoClip() };
+    protected readonly VideoClip[] clips = { new VideoClip(), new VideoClip(), new VideoClip() };
     protected readonly List<string> ev = new List<string>();
-    protected WBManager wb;
-    protected LevelManager lm;
-    protected GameManager game;
-    protected GameControlleur gc;
-    protected WbUIMain main;
-    protected WbBuffPanel buff;
-    protected GameObject[] levels, panels;
-    protected ButtonHero[] buttons;
-    protected PlayerControlleur player;
-    protected PlayerControlleur[] rivals;
-    protected Text startText;
-    protected TextMeshProUGUI title;
-    protected int builds, force;
-    protected bool noRivals;
+    protected WBManager wb; protected LevelManager lm; protected GameManager game; protected GameControlleur gc;
+    protected WbUIMain main; protected WbBuffPanel buff; protected GameObject[] levels, panels; protected ButtonHero[] buttons;
+    protected PlayerControlleur player; protected PlayerControlleur[] rivals; protected Text startText; protected TextMeshProUGUI title;
+    protected int builds, force; protected bool noRivals;
 
     protected LevelFlowScene()
     {
@@ -71,10 +60,7 @@ public abstract class LevelFlowScene : EngineTest, IDisposable
             wb.floatText = Add<UIFloatText>("Float", f => f.item = item.AddComponent<FloatTextItem>(), r);
             wb.pushItem = Obj("Push", r).AddComponent<RectTransform>();
             wb.load_msg = Obj("Msg", r).AddComponent<RectTransform>();
-            wb.quitObj = Obj("Quit", r);
-            wb.vivoFkObj = Obj("Fk", r);
-            wb.GMBtn = Obj("GMBtn", r);
-            wb.GMPanel = Obj("GMPanel", r);
+            (wb.quitObj, wb.vivoFkObj, wb.GMBtn, wb.GMPanel) = (Obj("Quit", r), Obj("Fk", r), Obj("GMBtn", r), Obj("GMPanel", r));
         });
         EngineHost.RegisterScene(1, "Main", Main);
         SceneManager.LoadScene(1);
@@ -84,29 +70,18 @@ public abstract class LevelFlowScene : EngineTest, IDisposable
     void Main()
     {
         builds++;
-        panels = new GameObject[6];
-        for (int i = 0; i < 6; i++)
-            panels[i] = Obj("Panel" + i, null, false);
+        panels = Enumerable.Range(0, 6).Select(i => Obj("Panel" + i, null, false)).ToArray();
         Add<UIController>("UI", u => u.panels = panels);
         game = Add<GameManager>("Game");
         player = Runner(false);
         rivals = new[] { Runner(true), Runner(true) };
-        gc = Add<GameControlleur>("GC", g =>
-        {
-            g.player = player;
-            g.IA = rivals;
-            g.normalCamera = Add<CinemachineVirtualCamera>("Cam");
-            g.currentLevelStartScreen = startText = Add<Text>("Start");
-        });
+        gc = Add<GameControlleur>("GC", g => (g.player, g.IA, g.normalCamera, g.currentLevelStartScreen) =
+            (player, rivals, Add<CinemachineVirtualCamera>("Cam"), startText = Add<Text>("Start")));
         levels = new[] { LevelObj(1), LevelObj(2), LevelObj(3) };
         GameObject bonus = LevelObj(1);
         lm = Add<LevelManager>("LM", m =>
         {
-            m.levelHolder = new List<GameObject>(levels);
-            m._bonusLevel = bonus;
-            m.forceLevel = force > 0;
-            m.forceLevelIndex = force;
-            m.playerControlleur = player;
+            (m.levelHolder, m._bonusLevel, m.forceLevel, m.forceLevelIndex, m.playerControlleur) = (new List<GameObject>(levels), bonus, force > 0, force, player);
             buttons = new[] { m.buttonHero1 = Button(), m.buttonHero2 = Button(), m.buttonHero3 = Button() };
             buttons[2].gameObject.SetActive(false);
             if (!noRivals)
@@ -115,25 +90,16 @@ public abstract class LevelFlowScene : EngineTest, IDisposable
         lm.gameObject.AddComponent<ReadCurentLevelIndex>();
         Add<RestartScene>("Restart", s => (s.restartkeyCode, s.skipkeyCode) = (KeyCode.R, KeyCode.S));
         var st = Add<ScreenTitle>("Title");
-        typeof(ScreenTitle).GetField("_levelText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(st, title = Add<TextMeshProUGUI>("TitleText"));
+        typeof(ScreenTitle).GetField("_levelText", (System.Reflection.BindingFlags)36 /* Instance | NonPublic */).SetValue(st, title = Add<TextMeshProUGUI>("TitleText"));
         buff = Add<WbBuffPanel>("BuffPanel", b =>
         {
-            b.giveUpBtn = Obj("GiveUp");
-            b.videoIcon = Obj("VideoIcon");
-            b.buffDesc = Add<Text>("Desc");
-            b.buffIcon = Add<Image>("Icon");
+            (b.giveUpBtn, b.videoIcon, b.buffDesc, b.buffIcon) = (Obj("GiveUp"), Obj("VideoIcon"), Add<Text>("Desc"), Add<Image>("Icon"));
             (b.speedUpClip, b.vertigoClip, b.autoChangeClip) = (clips[0], clips[1], clips[2]);
-            b.videoPlayer = Add<VideoPlayer>("Video");
-            b.videoImg = Add<RawImage>("VideoImg");
+            (b.videoPlayer, b.videoImg) = (Add<VideoPlayer>("Video"), Add<RawImage>("VideoImg"));
         }, panels[0]);
         buff.gameObject.SetActive(false);
-        main = Add<WbUIMain>("Main", m =>
-        {
-            m.settingPanel = Obj("Settings");
-            m.buffPanel = buff.gameObject;
-            m.titlePanel = Obj("TitlePanel");
-            m.bonusBtn = Obj("BonusBtn");
-        }, panels[0]);
+        main = Add<WbUIMain>("Main", m => (m.settingPanel, m.buffPanel, m.titlePanel, m.bonusBtn) =
+            (Obj("Settings"), buff.gameObject, Obj("TitlePanel"), Obj("BonusBtn")), panels[0]);
     }
 
     GameObject LevelObj(int n) => Add<Level>("Level", v => (v.differentHeros, v.heroButton1, v.heroButton2, v.heroButton3) = (n, H[0], H[1], H[2])).gameObject;
@@ -142,12 +108,8 @@ public abstract class LevelFlowScene : EngineTest, IDisposable
 
     ButtonHero Button() => Add<ButtonHero>("HeroBtn", b =>
     {
-        b.playerControlleur = player;
-        b._animator = b.gameObject.AddComponent<Animator>();
-        b.heroTxt = Add<Text>("Txt", null, b.gameObject);
+        (b.playerControlleur, b._animator, b.heroTxt) = (player, b.gameObject.AddComponent<Animator>(), Add<Text>("Txt", null, b.gameObject));
         foreach (SuperHero h in H)
             b.buttonHelpers.Add(Add<ButtonHelper>("Helper", x => x.superHero = h, b.gameObject));
     });
-
-    protected string FloatText() => UnityEngine.Object.FindObjectOfType<FloatTextItem>().GetComponentInChildren<Text>().text;
 }
