@@ -5,8 +5,7 @@ using Cinemachine;
 using UnityEngine;
 using UnityEngine.UI;
 
-// A race level joined as its inspector does: managers, hero buttons, HUD, the player and two rivals.
-// Water 4 and Building 8 are the TagManager's layers; the level's other masks use free ones.
+// A race level joined as its inspector would; Water 4 and Building 8 are TagManager layers.
 public abstract class RaceScene : EngineTest
 {
     protected const int Ground = 9, Wall = 10, Tunnel = 11, Enemy = 12;
@@ -20,7 +19,7 @@ public abstract class RaceScene : EngineTest
     protected static void Set(object o, string f, object v) =>
         o.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, v);
 
-    // The level's heroes fill its buttons and the runners' hero lists; the race is on.
+    // The level's heroes fill its buttons and the runners' hero lists.
     protected void Race(params SuperHero[] heroes) => Scene(() =>
     {
         var cam = Add<CinemachineVirtualCamera>("Cam");
@@ -35,29 +34,21 @@ public abstract class RaceScene : EngineTest
         for (int i = 0; i < 3; i++)
             B[i] = Add<ButtonHero>("Btn" + i, b =>
             {
-                b.playerControlleur = P;
-                b.heroTxt = b.gameObject.AddComponent<Text>();
-                b._animator = b.gameObject.AddComponent<Animator>();
+                (b.playerControlleur, b.heroTxt, b._animator) = (P, b.gameObject.AddComponent<Text>(), b.gameObject.AddComponent<Animator>());
                 for (var h = SuperHero.Flash; h <= SuperHero.InvisibleWomen; h++)
                     b.buttonHelpers.Add(Add<ButtonHelper>("H", x => x.superHero = h, b.gameObject));
             });
         var hs = heroes.Concat(new SuperHero[3]).ToArray();
         var lv = Add<Level>("Level", l => (l.differentHeros, l.heroButton1, l.heroButton2, l.heroButton3) = (heroes.Length, hs[0], hs[1], hs[2]));
-        Add<LevelManager>("LM", m =>
-        {
-            m.levelHolder = new List<GameObject> { lv.gameObject };
-            m._bonusLevel = Obj("Bonus");
-            m.playerControlleur = P;
-            (m.buttonHero1, m.buttonHero2, m.buttonHero3) = (B[0], B[1], B[2]);
-            (m.IAControlleur, m.IAControlleur1) = (R[0], R[1]);
-        });
+        Add<LevelManager>("LM", m => (m.levelHolder, m._bonusLevel, m.playerControlleur, m.buttonHero1, m.buttonHero2, m.buttonHero3, m.IAControlleur, m.IAControlleur1) =
+            (new List<GameObject> { lv.gameObject }, Obj("Bonus"), P, B[0], B[1], B[2], R[0], R[1]));
         U = Add<WbUIGamePlay>("Hud", h => (h.player, h.buffIcon, h.fill) = (P, Obj("Btn").AddComponent<Image>(), Obj("Fill").AddComponent<Image>()));
         (U.buffBtn, U.fillObj) = (U.buffIcon.gameObject, U.fill.gameObject);
         G = Add<GameControlleur>("GC", g => (g.normalCamera, g.currentLevelStartScreen, g.tutoImg, g.player, g.IA, g.gameStart) =
             (cam, g.gameObject.AddComponent<Text>(), Obj("TutoImg"), P, R, true));
     });
 
-    // Each object/component field gets a child; each hero's switcher holds three skins with their animators.
+    // A child per object/component field; each hero's switcher holds three skins with animators.
     PlayerControlleur Runner(string name, bool ia, float x)
     {
         var p = Add<PlayerControlleur>(name);
@@ -74,18 +65,18 @@ public abstract class RaceScene : EngineTest
                 f.SetValue(p, Obj(f.Name, go).transform);
             else if (t == typeof(SkinSwitcher))
             {
-                var s = Add<SkinSwitcher>(f.Name, null, go);
                 string h = f.Name.Replace("SkinSwitcher", "");
+                var s = Add<SkinSwitcher>(h, null, go);
                 GameObject Skin(string k)
                 {
                     var a = Obj(k, s.gameObject).AddComponent<Animator>();
-                    fs.First(f => f.Name.ToLower().Contains(h) && f.Name.EndsWith(k)).SetValue(p, a);
+                    fs.First(v => v.Name.ToLower().Contains(h) && v.Name.EndsWith(k)).SetValue(p, a);
                     return a.gameObject;
                 }
                 (s._vanillaSkin, s._firstSkin, s._secondSkin) = (Skin("Vanilla"), Skin("Skin1"), Skin("Skin2"));
                 f.SetValue(p, s);
             }
-            else if (t.IsSubclassOf(typeof(Component)) && t != typeof(Animator) && t != typeof(Rigidbody))
+            else if (t.IsSubclassOf(typeof(Component)))
                 f.SetValue(p, Obj(f.Name, go).AddComponent(t));
         }
         p._follower._groundHeight = p._follower._waterHeight = p._follower._aquamanHeight = Obj("Heights").transform;
@@ -109,10 +100,9 @@ public abstract class RaceScene : EngineTest
         return g;
     }
 
-    // 20 wide by default: every runner's lane.
     protected static GameObject Box(int layer, float y, float z, float sy = 1, float sz = 400, float sx = 20)
     {
-        GameObject b = Obj("Box");
+        var b = Obj("Box");
         b.layer = layer;
         b.transform.position = new Vector3(0, y, z);
         b.AddComponent<BoxCollider>().size = new Vector3(sx, sy, sz);
@@ -140,7 +130,7 @@ public abstract class RaceScene : EngineTest
 
     protected static void Perfect(SuperHero h, float z)
     {
-        GameObject b = Box(0, 0, z, 4, 4);
+        var b = Box(0, 0, z, 4, 4);
         b.GetComponent<Collider>().isTrigger = true;
         Set(b.AddComponent<PerfectZone>(), "_superHeroToSwitchTo", h);
     }

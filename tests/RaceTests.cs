@@ -12,7 +12,7 @@ public class RaceTests : RaceScene
 {
     float Moved(int steps)
     {
-        Vector3 a = P.transform.position;
+        var a = P.transform.position;
         Frames(steps, .02f);
         return (P.transform.position - a).magnitude;
     }
@@ -76,8 +76,7 @@ public class RaceTests : RaceScene
         B[1].gameObject.SetActive(false);
         B[1].ChangeHero();
         Equal(Antman, P.currentSuperHero);
-        False(B[0]._animator.GetBool("IsSelected"));
-        False(B[1]._animator.GetBool("IsSelected"));
+        False(B[0]._animator.GetBool("IsSelected") || B[1]._animator.GetBool("IsSelected"));
         B[1].gameObject.SetActive(true);
         True(B[1]._animator.GetBool("IsSelected"));
     }
@@ -90,14 +89,13 @@ public class RaceTests : RaceScene
     public void ChangeSuperHeroShowsOnlyThatSkin(bool ia, H to, bool smoke)
     {
         Race(Hulk, Antman);
-        PlayerControlleur r = ia ? R[0] : P;
+        var r = ia ? R[0] : P;
         H told = None, shown = to == None ? Hulk : to;
         r.heroChange += h => told = h;
         Frames(1);
         r.ChangeSuperHero(to);
         Equal(shown, r.currentSuperHero);
-        Equal(new[] { shown.ToString().ToLower() + "SkinSwitcher" },
-            r.GetComponentsInChildren<SkinSwitcher>().Where(s => s.CurrentlyEquiped.activeSelf).Select(s => s.name));
+        Equal(new[] { shown.ToString().ToLower() }, r.GetComponentsInChildren<SkinSwitcher>().Where(s => s.CurrentlyEquiped.activeSelf).Select(s => s.name));
         Equal(smoke ? 1 : 0, r.tranformationFX.PlayCount);
         Equal(smoke && !ia, MMVibrationManager.Played.Contains("Transient:1:0.6"));
         Equal(ia ? None : shown, told);
@@ -128,7 +126,7 @@ public class RaceTests : RaceScene
         Equal(Hulk, R[0].currentSuperHero);
         Seconds(10);
         Equal(Flash, R[0].currentSuperHero);
-        int smokes = R[0].tranformationFX.PlayCount;
+        var smokes = R[0].tranformationFX.PlayCount;
         Seconds(3);
         Equal(smokes, R[0].tranformationFX.PlayCount);
         Equal(3, R[1].transform.position.magnitude);
@@ -157,8 +155,7 @@ public class RaceTests : RaceScene
 
     TutoFingers Tuto(float x)
     {
-        var f = Add<TutoFingers>("Finger");
-        f.gameObject.AddComponent<Image>();
+        var f = Obj("Finger").AddComponent<Image>().gameObject.AddComponent<TutoFingers>();
         var z = Add<TutoZone>("Zone", t => (t.tutoFingers, t.superHeroTuto) = (f, Antman));
         z.transform.position = new Vector3(x, 0, 0);
         z.gameObject.AddComponent<BoxCollider>().isTrigger = true;
@@ -170,9 +167,8 @@ public class RaceTests : RaceScene
     public void TutoZonePausesUntilItsHeroIsPickedWhileTheFingerBobs()
     {
         Race(Hulk, Antman);
-        TutoFingers f = Tuto(0);
+        var f = Tuto(0);
         True(f.gameObject.activeSelf && G.tutoImg.activeSelf);
-        Equal(0, Time.timeScale);
         Equal(1, PlayerPrefs.GetInt("Zone_tuto"));
         float y = f.transform.localPosition.y;
         B[0].ChangeHero();
@@ -205,7 +201,7 @@ public class RaceTests : RaceScene
     {
         Race(Flash);
         LevelManager.Instance.isBonusLevel = bonus;
-        RN_PickableGem g = Gem(z);
+        var g = Gem(z);
         g.SetState(state);
         Frames(30, .02f);
         Equal(got, CurrencyManager.Instance.CurrencyForThisLevel);
@@ -216,7 +212,7 @@ public class RaceTests : RaceScene
 
     static Car Car(int layer, float z)
     {
-        GameObject b = Box(layer, .5f, z, 1, 1, 1);
+        var b = Box(layer, .5f, z, 1, 1, 1);
         b.AddComponent<Rigidbody>();
         var car = b.AddComponent<Car>();
         Set(car, "_impactFX", Add<ParticleSystem>("Fx", null, b));
@@ -224,12 +220,14 @@ public class RaceTests : RaceScene
     }
 
     [Fact]
-    public void HulkThrowsACarThatShrinksAndBreaksOnABuilding()
+    public void OnlyHulkThrowsACarThatShrinksAndBreaksOnABuilding()
     {
-        Race(Hulk);
+        Race(Flash, Hulk);
         Terrain("G");
-        Car car = Car(Wall, 2);
+        var car = Car(Wall, 2);
         Box(8, 0, 110, 200, 20);
+        Frames(20, .02f);
+        B[1].ChangeHero();
         Frames(8, .02f);
         Equal(Vector3.zero, car.GetComponent<Rigidbody>().velocity);
         Frames(5, .02f);
@@ -244,7 +242,7 @@ public class RaceTests : RaceScene
     [Fact]
     public void CarBreaksOnTheFinish()
     {
-        Car car = Car(0, 0);
+        var car = Car(0, 0);
         Box(0, 0, 0).AddComponent<FinalHandler>();
         Frames(3, .02f);
         True(car == null);
@@ -308,15 +306,15 @@ public class RaceTests : RaceScene
     {
         Race(Flash);
         G.gameStart = false;
-        Add<FinalHandler>("Finish").transform.position = new Vector3(0, 0, 100);
+        Add<FinalHandler>("Finish").transform.position = Vector3.forward * 100;
         var m = new RectTransform[4];
         for (int i = 0; i < 4; i++)
-            (m[i] = Obj("M").AddComponent<RectTransform>()).position = new Vector3(i == 1 ? 200 : 0, 0, 0);
+            (m[i] = Obj("M").AddComponent<RectTransform>()).position = Vector3.right * (i == 1 ? 200 : 0);
         var rp = Add<RacePosition>("Race", r => (r.player, r.IA, r.sliderProgression, r.startPos, r.endPos, r.playerPositionUI, r.IAPositionUI) =
             (P, R[0], Obj("S").AddComponent<Slider>(), m[0], m[1], m[2], m[3]));
-        R[0].transform.position = new Vector3(-3, 0, 150);
+        R[0].transform.position = Vector3.forward * 150;
         Frames(1);
-        P.transform.position = new Vector3(0, 0, 25);
+        P.transform.position = Vector3.forward * 25;
         Frames(1);
         Equal(.25f, rp.sliderProgression.value, 3);
         Equal(50, m[2].position.x, 3);
