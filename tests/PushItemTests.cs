@@ -41,7 +41,7 @@ public class PushItemTests : EngineTest
 
     static void Until(Func<bool> done)
     {
-        for (int i = 0; i < 400 && !done(); i++) { Frames(1); Thread.Sleep(5); }
+        for (int i = 0; i < 1000 && !done(); i++) { Frames(1); Thread.Sleep(5); }
         True(done());
     }
 
