@@ -280,35 +280,38 @@ namespace UnityEngine
             {
                 rb.Step(dt);
             }
-            var live = new List<(Collider c, Rigidbody rb, Vector3 min, Vector3 max)>();
+            var live = new List<(Component c, Component rb, bool trigger, Vector3 min, Vector3 max)>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
                 if (Usable(c))
                 {
                     Bounds(c.transform, c.boxCenter, c.boxSize, out Vector3 min, out Vector3 max);
-                    live.Add((c, c.attachedRigidbody, min, max));
+                    live.Add((c, c.attachedRigidbody, c.isTrigger, min, max));
                 }
             }
+            List<(Component, Component, bool)> now = Pairs(live, true);
+            Track(contacts, now, "", o => new Collision((Collider)o));
+            Physics2D.Simulate(dt);
+        }
+
+        // Overlapping pairs of colliders where one side has a body and the bodies differ; a trigger if either is one.
+        internal static List<(Component, Component, bool)> Pairs(List<(Component c, Component rb, bool trigger, Vector3 min, Vector3 max)> live, bool useZ)
+        {
             var now = new List<(Component, Component, bool)>();
             for (int i = 0; i < live.Count; i++)
             {
-                if (live[i].rb == null)
-                {
-                    continue;
-                }
-                for (int j = 0; j < live.Count; j++)
+                for (int j = i + 1; j < live.Count; j++)
                 {
                     var a = live[i];
                     var b = live[j];
-                    if (i == j || (b.rb != null && j < i) || a.rb == b.rb || !Overlap(a.min, a.max, b.min, b.max, true))
+                    if ((a.rb == null && b.rb == null) || a.rb == b.rb || !Overlap(a.min, a.max, b.min, b.max, useZ))
                     {
                         continue;
                     }
-                    now.Add((a.c, b.c, a.c.isTrigger || b.c.isTrigger));
+                    now.Add((a.c, b.c, a.trigger || b.trigger));
                 }
             }
-            Track(contacts, now, "", o => new Collision((Collider)o));
-            Physics2D.Simulate(dt);
+            return now;
         }
 
         // Enter for new pairs, Stay for kept ones, Exit for pairs gone (disabled, inactive, destroyed or apart).

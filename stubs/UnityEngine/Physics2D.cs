@@ -67,30 +67,17 @@ namespace UnityEngine
             {
                 rb.Step(dt);
             }
-            var live = new List<(Collider2D c, Rigidbody2D rb, Vector3 min, Vector3 max)>();
+            var live = new List<(Component c, Component rb, bool trigger, Vector3 min, Vector3 max)>();
             foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
             {
                 if (c.enabled && c.gameObject.activeInHierarchy)
                 {
                     Vector2 s = c.boxSize;
                     Physics.Bounds(c.transform, c.offset, new Vector3(s.x, s.y, 0f), out Vector3 min, out Vector3 max);
-                    live.Add((c, c.attachedRigidbody, min, max));
+                    live.Add((c, c.attachedRigidbody, c.isTrigger, min, max));
                 }
             }
-            var now = new List<(Component, Component, bool)>();
-            for (int i = 0; i < live.Count; i++)
-            {
-                for (int j = i + 1; j < live.Count; j++)
-                {
-                    var a = live[i];
-                    var b = live[j];
-                    if ((a.rb == null && b.rb == null) || a.rb == b.rb || !Physics.Overlap(a.min, a.max, b.min, b.max, false))
-                    {
-                        continue;
-                    }
-                    now.Add((a.c, b.c, a.c.isTrigger || b.c.isTrigger));
-                }
-            }
+            List<(Component, Component, bool)> now = Physics.Pairs(live, false);
             Physics.Track(contacts, now, "2D", o => new Collision2D((Collider2D)o));
         }
     }
