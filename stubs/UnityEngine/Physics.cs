@@ -394,14 +394,7 @@ namespace UnityEngine
             {
                 return;
             }
-            try
-            {
-                m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
+            EngineHost.Call(mb, m, m.GetParameters().Length == 0 ? null : new[] { arg });
         }
     }
 }
