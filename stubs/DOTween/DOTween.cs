@@ -65,15 +65,6 @@ namespace DG.Tweening
             }
         }
 
-        // Jumps to the end value and raises OnComplete (an endless loop ends after its current first cycle).
-        internal void Complete()
-        {
-            if (loops < 0) { loops = 1; }
-            elapsed = duration * Math.Max(1, loops);
-            playing = true;
-            Step(0f);
-        }
-
         static float Evaluate(Ease e, float t)
         {
             const float s = 1.70158f;
@@ -92,12 +83,9 @@ namespace DG.Tweening
     // Like DOTween, these do nothing on a null tween.
     public static class TweenExtensions
     {
-        // complete: jump to the end and raise OnComplete first.
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
-            if (t == null || !t.active) { return; }
-            if (complete) { t.Complete(); }
-            t.active = false;
+            if (t != null) { t.active = false; }
         }
         public static void Pause(this Tween t) { if (t != null) { t.playing = false; } }
         public static void Play(this Tween t) { if (t != null) { t.playing = true; } }
