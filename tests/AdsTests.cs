@@ -221,7 +221,7 @@ public class AdsTests : EngineTest
     public void QueuedCallbacksRunOnceInOrder()
     {
         M m = Mm();
-        var queue = (List<Action>)typeof(M).GetField("callbacksToRun", Np).GetValue(m);
+        var queue = Get<List<Action>>(m, "callbacksToRun");
         var ran = new List<int>();
         for (int i = 0; i < 3; i++) { int k = i; queue.Add(() => ran.Add(k)); }
         Frames(3);

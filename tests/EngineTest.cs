@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Base of every test: a fresh engine world with its own save folder, and helpers that build objects the way
@@ -44,6 +45,11 @@ public abstract class EngineTest : IDisposable
         set?.Invoke(c);
         return c;
     }
+
+    // A script's private serialized field, set or read as the inspector does.
+    protected static void Set(object o, string field, object value) => Field(o, field).SetValue(o, value);
+    protected static T Get<T>(object o, string field) => (T)Field(o, field).GetValue(o);
+    static FieldInfo Field(object o, string f) => o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
     protected static void Frames(int n, float dt = 1f / 60f)
     {

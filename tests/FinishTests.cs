@@ -30,7 +30,6 @@ public class FinishTests : EngineTest
 	static ADManager Ad => ADManager.Instance;
 	static CurrencyManager Cur => CurrencyManager.Instance;
 	static int Pref(string k) => PlayerPrefs.GetInt(k);
-	static T G<T>(object o, string n) => (T)o.GetType().GetField(n, B).GetValue(o);
 
 	// As the inspector does: the named fields get the values, every other empty object field a new object
 	// (one level deep into the project's own scripts).
@@ -176,19 +175,19 @@ public class FinishTests : EngineTest
 		Assert.True(vrb.constraints == RigidbodyConstraints.FreezeRotation && fx.isPlaying);
 		Seconds(1);
 		Assert.Equal((3, false, true, 10), (Cur.CurrentMultiplicator, wall.GetComponent<Renderer>().enabled,
-			G<GameObject>(wall, "_destroyedModel").activeSelf, pl._camLast.Priority));
+			Get<GameObject>(wall, "_destroyedModel").activeSelf, pl._camLast.Priority));
 		Assert.NotEqual(GameState.LEVEL_SUCCESS, GameManager.Instance.CurrentGameState);
 		Seconds(2);
 		Assert.Equal(GameState.LEVEL_SUCCESS, GameManager.Instance.CurrentGameState);
 		var sw = RN_ScreenWin.Instance;
-		Assert.Equal("30 3X", G<TextMeshProUGUI>(sw, "_currencyText").text + " " + G<TextMeshProUGUI>(sw, "_multiplicatorText").text);
+		Assert.Equal("30 3X", Get<TextMeshProUGUI>(sw, "_currencyText").text + " " + Get<TextMeshProUGUI>(sw, "_multiplicatorText").text);
 	}
 
 	[Fact]
 	public void WallLockedAboveBoughtMultOpensOnUpgradeTruncated()
 	{
 		Race(1, unlocked: 0, mult: 2.5f);
-		var locked = G<GameObject>(wall, "_lockedWall");
+		var locked = Get<GameObject>(wall, "_lockedWall");
 		Assert.True(locked.activeSelf);
 		vrb.transform.position = Vector3.forward * 60;
 		Frames(1);
@@ -351,10 +350,10 @@ public class FinishTests : EngineTest
 	public void PopupShowsSavedFillAndGemsFillsByLevelAtHundredCtaAndNext(int index, int fill, int shown, int next, int nextFill)
 	{
 		Popups(index, fill);
-		Assert.Equal("10", G<TextMeshProUGUI>(hp[shown], "_diamondAmountText").text);
+		Assert.Equal("10", Get<TextMeshProUGUI>(hp[shown], "_diamondAmountText").text);
 		Seconds(1.8f);
 		Assert.Equal((true, next, nextFill), (hp[shown].gameObject.activeSelf, Pref(IDX), Pref(FILL)));
-		Assert.Equal(nextFill == 0 ? 1.35f : 0, G<GameObject>(hp[shown], "_callToAction").transform.localScale.x, 3);
+		Assert.Equal(nextFill == 0 ? 1.35f : 0, Get<GameObject>(hp[shown], "_callToAction").transform.localScale.x, 3);
 	}
 
 	[Fact]
@@ -411,7 +410,7 @@ public class FinishTests : EngineTest
 	{
 		CTA_BonusLevel c = null;
 		W(() => c = Add<CTA_BonusLevel>("C", x => Fill(x)));
-		var cta = G<GameObject>(c, "_CTA");
+		var cta = Get<GameObject>(c, "_CTA");
 		var push = wb.pushItem.gameObject;
 		push.SetActive(true);
 		c.OpenCTA();

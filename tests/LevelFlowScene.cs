@@ -90,7 +90,7 @@ public abstract class LevelFlowScene : EngineTest, IDisposable
         lm.gameObject.AddComponent<ReadCurentLevelIndex>();
         Add<RestartScene>("Restart", s => (s.restartkeyCode, s.skipkeyCode) = (KeyCode.R, KeyCode.S));
         var st = Add<ScreenTitle>("Title");
-        typeof(ScreenTitle).GetField("_levelText", (System.Reflection.BindingFlags)36 /* Instance | NonPublic */).SetValue(st, title = Add<TextMeshProUGUI>("TitleText"));
+        Set(st, "_levelText", title = Add<TextMeshProUGUI>("TitleText"));
         buff = Add<WbBuffPanel>("BuffPanel", b =>
         {
             (b.giveUpBtn, b.videoIcon, b.buffDesc, b.buffIcon) = (Obj("GiveUp"), Obj("VideoIcon"), Add<Text>("Desc"), Add<Image>("Icon"));

@@ -16,9 +16,6 @@ public abstract class RaceScene : EngineTest
     protected WbUIGamePlay U;
     protected CinemachineBasicMultiChannelPerlin Noise;
 
-    protected static void Set(object o, string f, object v) =>
-        o.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, v);
-
     // The level's heroes fill its buttons and the runners' hero lists.
     protected void Race(params SuperHero[] heroes) => Scene(() =>
     {

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Cinemachine;
 using MoreMountains.NiceVibrations;
 using UnityEngine;
@@ -28,7 +27,7 @@ public class RunnerTests : EngineTest
     static T S<T>(T o, params object[] kv)
     {
         for (int i = 0; i < kv.Length; i += 2)
-            typeof(T).GetField((string)kv[i], BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, kv[i + 1]);
+            Set(o, (string)kv[i], kv[i + 1]);
         return o;
     }
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using MoreMountains.NiceVibrations;
 using Obdatec;
 using TMPro;
@@ -18,8 +17,6 @@ public class ShopTests : EngineTest
     UpgradeManager um;
     UpgradePopup[] pops;
 
-    static void Set(object o, string f, object v) => o.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, v);
-    static T G<T>(object o, string f) => (T)o.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     static int Bank => PlayerPrefs.GetInt("TotalCurrencyKey");
     string Float() => ft.transform.childCount > 0 ? ft.transform.GetChild(0).GetChild(0).GetComponent<Text>().text : null;
 
@@ -207,22 +204,22 @@ public class ShopTests : EngineTest
         Frames(1);
     }
 
-    string Ban(UpgradePopup p) => G<GameObject>(p, "fullObj").activeSelf ? "F" : G<GameObject>(p, "_rewaBandeau").activeSelf ? "R"
-        : G<TextMeshProUGUI>(p, "_priceText").color == Color.red ? "c" : "C";
+    string Ban(UpgradePopup p) => Get<GameObject>(p, "fullObj").activeSelf ? "F" : Get<GameObject>(p, "_rewaBandeau").activeSelf ? "R"
+        : Get<TextMeshProUGUI>(p, "_priceText").color == Color.red ? "c" : "C";
 
     [Fact]
     public void HeroUpgradeChargesPriceAndKeepsLevel()
     {
         PlayerPrefs.SetInt("heroupgrade", 4);
         Up(250);
-        Assert.Equal("100", G<TextMeshProUGUI>(pops[1], "_priceText").text);
-        Assert.Equal("等级:4", G<Text>(pops[1], "_levelText").text);
+        Assert.Equal("100", Get<TextMeshProUGUI>(pops[1], "_priceText").text);
+        Assert.Equal("等级:4", Get<Text>(pops[1], "_levelText").text);
         pops[1].BuyUpgradeFlash();
         Assert.Equal(150, Bank);
         Assert.Equal(2, um.GetTotalUpgrade());
         Assert.Equal(5, PlayerPrefs.GetInt("heroupgrade"));
-        Assert.Equal("等级:5", G<Text>(pops[1], "_levelText").text);
-        Assert.Equal("200", G<TextMeshProUGUI>(pops[0], "_priceText").text);
+        Assert.Equal("等级:5", Get<Text>(pops[1], "_levelText").text);
+        Assert.Equal("200", Get<TextMeshProUGUI>(pops[0], "_priceText").text);
     }
 
     [Theory]
@@ -291,7 +288,7 @@ public class ShopTests : EngineTest
         if (k == 0) pops[0].BuyUpgradeWall(); else pops[1].BuyUpgradeFlash();
         Assert.Equal(text, Float());
         Assert.Equal(text == null ? 2 : 1, um.GetTotalUpgrade());
-        Assert.Equal(text == null ? (k == 0 ? "X3" : "等级:2") : (k == 0 ? "X2" : "等级:1"), k == 0 ? um._finalUpgradeText.text : G<Text>(pops[1], "_levelText").text);
+        Assert.Equal(text == null ? (k == 0 ? "X3" : "等级:2") : (k == 0 ? "X2" : "等级:1"), k == 0 ? um._finalUpgradeText.text : Get<Text>(pops[1], "_levelText").text);
     }
 
     [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using DG.Tweening;
 using MoreMountains.NiceVibrations;
@@ -16,7 +15,6 @@ using Xunit;
 
 public class ToolsTests : EngineTest
 {
-    static void Set(object o, string f, object v) => o.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, v);
 
     static UnityEvent Ev(List<string> hits, string s)
     {
