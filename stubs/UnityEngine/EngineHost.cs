@@ -157,7 +157,6 @@ namespace UnityEngine
             pendingScene = null;
             pendingOp = null;
             activeScene = new Scene(-1, "");
-            deferDepth = 0;
             fixedAcc = 0;
             Time.Clear();
             Input.Clear();
