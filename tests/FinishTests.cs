@@ -364,7 +364,7 @@ public class FinishTests : EngineTest
 		m.Init(33);
 		Assert.False(m.buttonNormalCollect.activeSelf);
 		Seconds(.5f);
-		Assert.InRange(m.pivotNeedle.localRotation.eulerAngles.z, 40, 50);
+		Assert.True(m.pivotNeedle.localRotation == Quaternion.Euler(0, 0, 45));
 		Assert.Equal("49", m.rewardedCurrency.text);
 		Seconds(1.6f);
 		Assert.True(m.buttonNormalCollect.activeSelf);

@@ -112,7 +112,7 @@ public class RunnerTests : EngineTest
         Frames(2);
         Assert.Equal(2.4f, t.transform.position.x, 3);
         Assert.InRange(P.x, 0.1f, 2f);
-        Assert.True(Vector3.Angle(p.transform.forward, t.transform.position - P) < 1);
+        Assert.True(p.transform.rotation == Quaternion.LookRotation(t.transform.position - P));
         Frames(120);
         Assert.Equal(2.4f, P.x, 1);
 

@@ -86,7 +86,7 @@ public class ToolsTests : EngineTest
     {
         var r = Add<RotateTheCamera>("C", x => { Set(x, "axis", Vector3.up); Set(x, "speed", 2f); });
         Frames(10);
-        Assert.Equal(20, r.transform.rotation.eulerAngles.y, 2);
+        Assert.True(r.transform.rotation == Quaternion.Euler(0, 20, 0));
     }
 
     [Theory, InlineData(DepthTextureMode.None, DepthTextureMode.Depth), InlineData(DepthTextureMode.DepthNormals, DepthTextureMode.DepthNormals)]
