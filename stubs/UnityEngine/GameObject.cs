@@ -5,8 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> comps = new List<Component>();
@@ -116,9 +114,8 @@ namespace UnityEngine
         }
 
         // Calls the named method (any access, no parameter or one matching parameter) on every component.
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
-            bool received = false;
             foreach (Component c in comps.ToArray())
             {
                 for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
@@ -127,13 +124,10 @@ namespace UnityEngine
                         x => x.Name == methodName && (x.GetParameters().Length == 0 ||
                              x.GetParameters().Length == 1 && (value == null || x.GetParameters()[0].ParameterType.IsInstanceOfType(value))));
                     if (m == null) continue;
-                    received = true;
                     EngineHost.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
                     break;
                 }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 }
