@@ -9,42 +9,32 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> data;
+        static Dictionary<string, int> data;
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
-        static CultureInfo Inv => CultureInfo.InvariantCulture;
 
-        // One line per key: type letter, key and value, tab separated and URI-escaped.
-        static Dictionary<string, object> Data
+        // One line per key: the URI-escaped key and the value, tab separated.
+        static Dictionary<string, int> Data
         {
             get
             {
                 if (data != null) return data;
-                data = new Dictionary<string, object>();
+                data = new Dictionary<string, int>();
                 if (File.Exists(FilePath))
                 {
                     foreach (string line in File.ReadAllLines(FilePath))
                     {
                         string[] p = line.Split('\t');
-                        if (p.Length != 3) continue;
-                        string key = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-                        if (p[0] == "i") data[key] = int.Parse(v, Inv);
-                        else if (p[0] == "f") data[key] = float.Parse(v, Inv);
-                        else data[key] = v;
+                        if (p.Length != 2) continue;
+                        data[Uri.UnescapeDataString(p[0])] = int.Parse(p[1], CultureInfo.InvariantCulture);
                     }
                 }
                 return data;
             }
         }
 
-        public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) => Data[key] = value;
-        public static void SetFloat(string key, float value) => Data[key] = value;
-        public static void SetString(string key, string value) => Data[key] = value ?? "";
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) => Data.Remove(key);
         public static void DeleteAll() => Data.Clear();
 
         public static void Save()
@@ -52,11 +42,7 @@ namespace UnityEngine
             if (data == null) return;
             var lines = new List<string>();
             foreach (var kv in data)
-            {
-                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string v = kv.Value is float f ? f.ToString("R", Inv) : Convert.ToString(kv.Value, Inv);
-                lines.Add(type + "\t" + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(v));
-            }
+                lines.Add(Uri.EscapeDataString(kv.Key) + "\t" + kv.Value.ToString(CultureInfo.InvariantCulture));
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllLines(FilePath, lines);
         }
