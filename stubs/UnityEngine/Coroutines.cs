@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's coroutine and yield types (UnityEngine), written for this project's scripts.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -52,14 +51,12 @@ namespace UnityEngine
         public virtual bool isDone { get; protected internal set; }
         public virtual float progress { get; protected internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
 
-        // Marks it finished (progress 1) and raises completed.
+        // Marks it finished (progress 1).
         protected internal void Finish()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 }

@@ -2,7 +2,6 @@
 // scripts: http(s) goes through the framework's HttpClient on a background task, file:// URLs are read
 // from disk; the operation is done when that task ends.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
@@ -41,19 +40,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        static readonly List<UnityWebRequestAsyncOperation> pending = new List<UnityWebRequestAsyncOperation>();
-
-        // The frame loop polls open requests so `completed` is raised on the main thread.
-        static UnityWebRequestAsyncOperation()
-        {
-            EngineHost.OnUpdate += () => pending.RemoveAll(op => op.isDone);
-            EngineHost.OnReset += pending.Clear;
-        }
-
         internal Task task;
-        public UnityWebRequest webRequest { get; internal set; }
-
-        internal UnityWebRequestAsyncOperation() { pending.Add(this); }
 
         public override bool isDone
         {
@@ -91,7 +78,7 @@ namespace UnityEngine.Networking
         {
             if (op == null)
             {
-                op = new UnityWebRequestAsyncOperation { webRequest = this };
+                op = new UnityWebRequestAsyncOperation();
                 op.task = Task.Run(Run);
             }
             return op;
