@@ -87,7 +87,7 @@ public class AdsTests : EngineTest
         Seconds(0.1f);
         False(On(t.GetChild(0)) || On(t.GetChild(1)));
         w.ShowFloatText("x");
-        Equal(2, t.childCount);
+        Equal(2, t.GetComponentsInChildren<FloatTextItem>(true).Length);
     }
 
     [Fact]

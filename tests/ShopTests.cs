@@ -18,7 +18,7 @@ public class ShopTests : EngineTest
     UpgradePopup[] pops;
 
     static int Bank => PlayerPrefs.GetInt("TotalCurrencyKey");
-    string Float() => ft.transform.childCount > 0 ? ft.transform.GetChild(0).GetChild(0).GetComponent<Text>().text : null;
+    string Float() => ft.GetComponentInChildren<Text>(true)?.text;
 
     void Wb(bool pingCe = false)
     {

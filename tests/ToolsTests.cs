@@ -285,8 +285,7 @@ public class ToolsTests : EngineTest
     {
         var r = Add<GameObjectRepeater>("R", x => { x.Target = Obj("Cube"); x.CloneCount = new Vector3(2, 2.5f, 2); x.DistanceBetweenClones = new Vector3(1, 2, 3); });
         r.CloneTarget();
-        var got = new List<Vector3>();
-        foreach (Transform k in r.transform) got.Add(k.localPosition);
+        var got = r.GetComponentsInChildren<Transform>().Skip(1).Select(k => k.localPosition).ToList();
         Assert.Equal(12, got.Distinct().Count());
         Assert.Contains(new Vector3(1, 4, 3), got);
     }
@@ -296,7 +295,7 @@ public class ToolsTests : EngineTest
     {
         var r = Add<GameObjectRepeater>("R", x => { x.Target = noTarget ? null : Obj("Cube"); x.CloneCount = new Vector3(2, noTarget ? 1 : 0.5f, 1); });
         r.CloneTarget();
-        Assert.Equal(0, r.transform.childCount);
+        Assert.Single(r.GetComponentsInChildren<Transform>());
         Assert.Contains("Error: " + msg, Logs);
     }
 

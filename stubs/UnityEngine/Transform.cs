@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's Transform and RectTransform (UnityEngine), written for this project's scripts.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     // Local position/rotation/scale relative to the parent; world values are worked out through the chain.
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 lp;
         internal Quaternion lr = Quaternion.identity;
@@ -36,9 +35,7 @@ namespace UnityEngine
 
         public Transform parent { get => par; set => SetParent(value, true); }
         public Transform root => par is null ? this : par.root;
-        public int childCount => kids.Count;
         public Transform GetChild(int index) => kids[index];
-        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -129,17 +126,6 @@ namespace UnityEngine
                 Vector2 o = offsetMin, d = new Vector2(value.x - o.x, value.y - o.y);
                 sizeDelta = new Vector2(sizeDelta.x - d.x, sizeDelta.y - d.y);
                 anchoredPosition = new Vector2(anchoredPosition.x + d.x * (1f - pivot.x), anchoredPosition.y + d.y * (1f - pivot.y));
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => new Vector2(anchoredPosition.x + sizeDelta.x * (1f - pivot.x), anchoredPosition.y + sizeDelta.y * (1f - pivot.y));
-            set
-            {
-                Vector2 o = offsetMax, d = new Vector2(value.x - o.x, value.y - o.y);
-                sizeDelta = new Vector2(sizeDelta.x + d.x, sizeDelta.y + d.y);
-                anchoredPosition = new Vector2(anchoredPosition.x + d.x * pivot.x, anchoredPosition.y + d.y * pivot.y);
             }
         }
     }
