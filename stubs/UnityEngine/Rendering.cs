@@ -4,14 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Parameters are kept by name. A trigger stays set (GetBool reads true) until ResetTrigger;
+    // Parameters are kept by name. A trigger stays set (GetBool reads true);
     // every SetTrigger call is also appended to TriggerLog for tests.
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 
         public List<string> TriggerLog { get; } = new List<string>();
         public float speed { get; set; } = 1f;
@@ -20,12 +18,8 @@ namespace UnityEngine
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
         public void SetTrigger(string name) { bools[name] = true; TriggerLog.Add(name); }
-        public void ResetTrigger(string name) { bools[name] = false; }
-        public void SetLayerWeight(int layer, float weight) { layerWeights[layer] = weight; }
-        public float GetLayerWeight(int layer) => layerWeights.TryGetValue(layer, out float v) ? v : (layer == 0 ? 1f : 0f);
+        public void SetLayerWeight(int layer, float weight) { }
     }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
