@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Impulse = 1 }
 
     [Flags]
     public enum RigidbodyConstraints
@@ -26,15 +26,12 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => Physics.Body<Rigidbody>(this);
-        internal virtual Vector3 boxCenter => Vector3.zero;
         internal virtual Vector3 boxSize => Vector3.one;
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
-        internal override Vector3 boxCenter => center;
         internal override Vector3 boxSize => size;
     }
 
@@ -44,9 +41,7 @@ namespace UnityEngine
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
         const float AngularDrag = 0.05f, MaxAngularVelocity = 7f;   // the engine's defaults
@@ -56,24 +51,9 @@ namespace UnityEngine
         // Applied at the next physics step, as the engine does.
         public void MovePosition(Vector3 position) { movePos = position; moveQueued = true; }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
-
-        Vector3 Change(Vector3 f, ForceMode mode)
-        {
-            if (isKinematic)
-            {
-                return Vector3.zero;
-            }
-            float dt = Time.fixedDeltaTime;
-            switch (mode)
-            {
-                case ForceMode.Force: return f * (dt / mass);
-                case ForceMode.Acceleration: return f * dt;
-                case ForceMode.Impulse: return f / mass;
-                default: return f;
-            }
-        }
+        // Impulses (the only mode the scripts use) on a unit mass.
+        public void AddForce(Vector3 force, ForceMode mode) { velocity += force; }
+        public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity += torque; }
 
         static Vector3 Freeze(Vector3 v, RigidbodyConstraints c, int shift) => new Vector3(
             ((int)c & (2 << shift)) != 0 ? 0 : v.x, ((int)c & (4 << shift)) != 0 ? 0 : v.y, ((int)c & (8 << shift)) != 0 ? 0 : v.z);
@@ -84,10 +64,6 @@ namespace UnityEngine
             {
                 moveQueued = false;
                 transform.position = movePos;
-            }
-            if (isKinematic)
-            {
-                return;
             }
             velocity = Freeze(velocity, constraints, 0) * (1f / (1f + drag * dt));
             Vector3 w = Freeze(angularVelocity, constraints, 3) * (1f / (1f + AngularDrag * dt));
@@ -226,7 +202,7 @@ namespace UnityEngine
                 Vector3 s = t.lossyScale;
                 Vector3 half = Vector3.Scale(c.boxSize, new Vector3(0.5f, 0.5f, 0.5f));
                 Vector3 grow = new Vector3(Grow(radius, s.x), Grow(radius, s.y), Grow(radius, s.z));
-                Vector3 min = c.boxCenter - half - grow, max = c.boxCenter + half + grow;
+                Vector3 min = -half - grow, max = half + grow;
                 float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
                 bool miss = false;
                 for (int i = 0; i < 3 && !miss; i++)
@@ -256,13 +232,13 @@ namespace UnityEngine
         static float Axis(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
 
         // World-space bounds of a local box under the transform (all eight corners).
-        internal static void Bounds(Transform t, Vector3 center, Vector3 size, out Vector3 min, out Vector3 max)
+        internal static void Bounds(Transform t, Vector3 size, out Vector3 min, out Vector3 max)
         {
             min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
             max = -min;
             for (int i = 0; i < 8; i++)
             {
-                Vector3 corner = center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+                Vector3 corner = Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
                 Vector3 p = t.TransformPoint(corner);
                 min = Vector3.Min(min, p);
                 max = Vector3.Max(max, p);
@@ -285,7 +261,7 @@ namespace UnityEngine
             {
                 if (Usable(c))
                 {
-                    Bounds(c.transform, c.boxCenter, c.boxSize, out Vector3 min, out Vector3 max);
+                    Bounds(c.transform, c.boxSize, out Vector3 min, out Vector3 max);
                     live.Add((c, c.attachedRigidbody, c.isTrigger, min, max));
                 }
             }

@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
         public Rigidbody2D attachedRigidbody => Physics.Body<Rigidbody2D>(this);
         internal virtual Vector2 boxSize => Vector2.one;
     }
@@ -28,15 +27,11 @@ namespace UnityEngine
 
         public Vector2 velocity { get; set; }
         public float drag { get; set; }
-        public bool isKinematic { get; set; }
 
         internal void Step(float dt)
         {
-            if (!isKinematic)
-            {
-                velocity = velocity * (1f / (1f + drag * dt));
-                transform.position += (Vector3)(velocity * dt);
-            }
+            velocity = velocity * (1f / (1f + drag * dt));
+            transform.position += (Vector3)(velocity * dt);
         }
     }
 
@@ -73,7 +68,7 @@ namespace UnityEngine
                 if (c.enabled && c.gameObject.activeInHierarchy)
                 {
                     Vector2 s = c.boxSize;
-                    Physics.Bounds(c.transform, c.offset, new Vector3(s.x, s.y, 0f), out Vector3 min, out Vector3 max);
+                    Physics.Bounds(c.transform, new Vector3(s.x, s.y, 0f), out Vector3 min, out Vector3 max);
                     live.Add((c, c.attachedRigidbody, c.isTrigger, min, max));
                 }
             }
