@@ -395,14 +395,15 @@ public class FinishTests : EngineTest
 	{
 		MiniGameCurrencyUI m = null;
 		RewardedX3 x = null;
-		W(() => x = Add<RewardedX3>("X3", r => r.minGameScript = m = Mini(40, 40)));
+		W(() => x = Add<RewardedX3>("X3", r => r.minGameScript = m = Mini(40, 50)));
 		m.Init(33);
 		Seconds(.2f);
 		m.PressReward();
+		var a = m.pivotNeedle.localRotation;
 		Ad.SetAdFailed(DBL, failed);
 		x.ShowRewardedVideo(DBL);
 		Seconds(1.1f);
-		Assert.Equal((bank, loaded, failed), (Cur.totalCurrency, loads, DOTween.TotalPlayingTweens() > 0));
+		Assert.Equal((bank, loaded, failed), (Cur.totalCurrency, loads, m.pivotNeedle.localRotation != a));
 	}
 
 	[Fact]

@@ -107,17 +107,17 @@ public class ToolsTests : EngineTest
         Assert.Equal(1, t.color.r, 2);
         Frames(60);
         Assert.Equal(0, t.color.r, 2);
-        Assert.Equal(1, DOTween.TotalActiveTweens());
+        Frames(60);
+        Assert.Equal(1, t.color.r, 2);
     }
 
     [Fact]
     public void TapPulseStopsAfterItsLoops()
     {
         var t = Add<Tapfast>("Tap").transform;
-        Seconds(9.9f);
-        Assert.Equal(1, DOTween.TotalActiveTweens());
-        Seconds(0.2f);
-        Assert.Equal(0, DOTween.TotalActiveTweens());
+        Seconds(9.95f);
+        Assert.Equal(0.8f, t.localScale.x, 2);
+        Seconds(0.1f);
         Assert.Equal(1, t.localScale.x, 3);
     }
 

@@ -106,10 +106,6 @@ namespace DG.Tweening
             return Add(new Tween(null, duration, () => { float a = getter(); return k => setter(a + (endValue - a) * k); }));
         }
 
-        // For tests: tweens not yet finished or killed, and those of them not paused.
-        public static int TotalActiveTweens() { return tweens.FindAll(t => t.active).Count; }
-        public static int TotalPlayingTweens() { return tweens.FindAll(t => t.active && t.playing).Count; }
-
         internal static Tween Add(Tween t)
         {
             tweens.Add(t);
