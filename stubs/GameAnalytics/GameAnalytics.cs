@@ -9,18 +9,16 @@ namespace GameAnalyticsSDK
 
     public static class GameAnalytics
     {
-        public static bool Initialized { get; private set; }
         // For tests: "Progression:Start:01", "Design:Error"...
         public static readonly List<string> Events = new List<string>();
 
         static GameAnalytics()
         {
-            EngineHost.OnReset += () => { Initialized = false; Events.Clear(); };
+            EngineHost.OnReset += Events.Clear;
         }
 
         public static void Initialize()
         {
-            Initialized = true;
         }
 
         public static void NewProgressionEvent(GAProgressionStatus status, string progression01)

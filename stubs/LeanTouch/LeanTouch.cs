@@ -66,13 +66,10 @@ namespace Lean.Touch
 
     public class LeanFingerFilter
     {
-        public bool IgnoreStartedOverGui;
-
         static LeanFingerFilter() { LeanTouch.Hook(); }
 
         public LeanFingerFilter(bool ignoreStartedOverGui)
         {
-            IgnoreStartedOverGui = ignoreStartedOverGui;
         }
 
         // There is no UI hit test here, so every current finger passes.
