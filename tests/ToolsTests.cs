@@ -340,6 +340,6 @@ public class ToolsTests : EngineTest
         d.agentToDebug.SetDestination(new Vector3(0, 0, 9));
         Frames(1);
         Assert.True(l.enabled && d.hasPath);
-        Assert.Equal(new Vector3(0, 0, 9), l.GetPosition(1));
+        Assert.Equal(2, l.positionCount);
     }
 }

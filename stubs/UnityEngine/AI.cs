@@ -10,16 +10,12 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public NavMeshPath path { get; private set; } = new NavMeshPath();
-        public Vector3 destination { get; private set; }
         public bool hasPath => path.corners.Length > 0;
 
         public bool SetDestination(Vector3 target)
         {
-            destination = target;
             path = new NavMeshPath { corners = new[] { transform.position, target } };
             return true;
         }
-
-        public void ResetPath() { path = new NavMeshPath(); }
     }
 }

@@ -38,7 +38,6 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; private set; }
         public static string QuitReason { get; private set; }
-        public static int FrameCount => Time.frameCount;
         public static bool LogToConsole { get; set; } = true;   // Debug output to the console
 
         public static event Action OnFixedStep;

@@ -20,12 +20,6 @@ namespace UnityEngine
             Attach(new Transform());
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
-
         public Transform transform => (Transform)comps[0];
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";

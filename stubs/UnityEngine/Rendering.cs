@@ -66,9 +66,6 @@ namespace UnityEngine
             set => System.Array.Resize(ref points, System.Math.Max(0, value));
         }
 
-        public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) => points[index];
-
         // Copies up to positionCount points, as the engine does.
         public int SetPositions(Vector3[] positions)
         {
@@ -134,7 +131,6 @@ namespace UnityEngine
         static ScreenCapture() { EngineHost.OnReset += () => Captures.Clear(); }
 
         public static List<string> Captures { get; } = new List<string>();
-        public static string LastFileName => Captures.Count > 0 ? Captures[Captures.Count - 1] : null;
 
         public static void CaptureScreenshot(string filename, int superSize = 1) { Captures.Add(filename); }
     }

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledD;
-        public static float realtimeSinceStartup => (float)realtimeD;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }

@@ -59,9 +59,8 @@ namespace UnityEngine.UI
     {
         float current;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public float value { get => current; set => current = Mathf.Clamp(value, minValue, maxValue); }
+        // Kept within the default 0..1 range.
+        public float value { get => current; set => current = Mathf.Clamp01(value); }
     }
 
     public class Outline : MonoBehaviour
