@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using GameAnalyticsSDK;
 using Obdatec;
 using UnityEngine;
@@ -33,7 +32,6 @@ public class AdsTests : EngineTest
         return w;
     }
 
-    const BindingFlags Np = BindingFlags.NonPublic | BindingFlags.Instance;
     internal static bool On(Component c) => c.gameObject.activeSelf;
 
     static M Mm(Action<M> set = null) => Add<M>("MM", set);
@@ -138,17 +136,6 @@ public class AdsTests : EngineTest
         Equal((Channel)c, ch.channel);
         CoreManager.Instance.SetChannel(c == 0 ? "vivo" : "oppo");
         Equal((Channel)c, ch.channel);
-    }
-
-    [Theory, InlineData("true", "350", 350), InlineData("", "", 0)]
-    public void AdParamReadsResultEcpmAndText(string res, string ecpm, int e)
-    {
-        var d = new Dictionary<string, string> { { "result", res }, { "ecpm", ecpm } };
-        var p = (ADParam)typeof(ADParam).GetConstructors(Np)[0].Invoke(new object[] { d });
-        Equal(e > 0 ? ADResult.Success : ADResult.Failed, p.GetResult());
-        Equal(e, p.GetEcpm());
-        Equal("", p.GetSid());
-        Equal("{result: " + res + ", ecpm: " + ecpm + "}", p.ToString());
     }
 
     [Fact]

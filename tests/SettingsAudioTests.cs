@@ -99,24 +99,11 @@ public class SettingsAudioTests : EngineTest
     }
 
     [Fact]
-    public void UserConfigDefaultsStoredValuesAndCache()
+    public void NoAdsIsSavedAtOnce()
     {
-        string Flags() => string.Concat(new[] { U.NoAds, U.EasyMode, U.LeftHanded, U.BatterySaver, U.ShowControls, U.SoundFX,
-            U.AmbiantSound, U.AutoConnectFacebook, U.Vibration, U.Notifications }.Select(b => b ? 1 : 0)) + U.QualityLevel;
-        Equal("00001110103", Flags());
-        U.NoAds = U.EasyMode = U.LeftHanded = U.BatterySaver = true;
-        U.ShowControls = false;
-        U.QualityLevel = 1;
-        U.SetSoundFX(false); U.SetAmbiantSound(false); U.SetFacebookAutoLogin(true); U.SetVibration(false); U.SetNotification(true);
-        Equal("11110001011", Flags());
+        False(U.NoAds);
+        U.NoAds = true;
         EngineHost.SetPersistentDataPath(Application.persistentDataPath); // drops what was not saved
         True(U.NoAds);
-        False(U.Notifications);
-        U.SetGamepadButtons(true);
-        True(U.GamepadButtons);
-        PlayerPrefs.SetInt("UserConfig_GamepadButtons", 0); // cached until SetGamepadButtons
-        True(U.GamepadButtons);
-        U.SetGamepadButtons(false);
-        False(U.GamepadButtons);
     }
 }

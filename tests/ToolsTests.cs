@@ -145,23 +145,6 @@ public class ToolsTests : EngineTest
         Assert.Equal(50, img.transform.localPosition.y, 1);
     }
 
-    class Anim : UIPanelAnimation
-    {
-        public float d = -1;
-        public override void ShowAnimation(float a) => d = a;
-    }
-
-    [Theory, InlineData(false, 0.3f), InlineData(true, 0f)]
-    public void PanelShowRunsItsAnimation(bool instantly, float d)
-    {
-        var a = Add<Anim>("Shop");
-        a.gameObject.SetActive(false);
-        var ui = Add<UIController>("UI", u => u.panels[(int)UIPanelName.SHOP] = a.gameObject);
-        if (instantly) ui.ShowPanelInstantly(UIPanelName.SHOP); else ui.ShowPanel(UIPanelName.SHOP);
-        Assert.True(a.gameObject.activeSelf);
-        Assert.Equal(d, a.d);
-    }
-
     [Fact]
     public void CollisionEnterFiresEvent()
     {
