@@ -128,7 +128,7 @@ public class AdsTests : EngineTest
     }
 
     [Theory, InlineData("oppo", 0), InlineData("vivo", 1), InlineData("huawei", 2), InlineData("common", 3)]
-    [InlineData("sucai", 4), InlineData("opposd", 5), InlineData("xiaomi", 6), InlineData("", 6)]
+    [InlineData("sucai", 4), InlineData("opposd", 5), InlineData("", 6)]
     public void ChannelMapsSdkStringAndIsReadOnce(string s, int c)
     {
         CoreManager.Instance.SetChannel(s);

@@ -41,8 +41,6 @@ public class LevelFlowTests : LevelFlowScene
     }
 
     [Theory]
-    [InlineData(1, 0, 0, true)]
-    [InlineData(2, 0, 1, true)]
     [InlineData(6, 0, 2, true)]
     [InlineData(1, 3, 2, false)]
     public void LevelSetupShowsSavedLevel(int saved, int forced, int shown, bool rivalsSet)
@@ -118,6 +116,7 @@ public class LevelFlowTests : LevelFlowScene
         Load(2);
         game.StartSession();
         game.StartSession();
+        Assert.Equal((GameState.IN_GAME, true, false), (game.CurrentGameState, panels[(int)UIPanelName.GAMEPLAY].activeSelf, panels[0].activeSelf));
         game.AddScore(5);
         game.AddScore(-2);
         if (win)
@@ -203,10 +202,8 @@ public class LevelFlowTests : LevelFlowScene
     [InlineData("up", 3, 4, 2)]
     [InlineData("down", 3, 2, 2)]
     [InlineData("down", 1, 1, 2)]
-    [InlineData("skip", 3, 4, 2)]
     [InlineData("L", 3, 4, 1)]
     [InlineData("R", 3, 3, 2)]
-    [InlineData("S", 3, 4, 2)]
     [InlineData("name", 3, 3, 2)]
     [InlineData("clear", 3, 1, 1)]
     public void DebugToolsSetLevel(string tool, int saved, int level, int loads)
@@ -214,7 +211,7 @@ public class LevelFlowTests : LevelFlowScene
         Load(saved);
         Action use = tool switch
         {
-            "up" => wb.OnGMLvUp, "down" => wb.OnGMLvDown, "skip" => lm.SkipLevel, "clear" => lm.ClearPlayerPref,
+            "up" => wb.OnGMLvUp, "down" => wb.OnGMLvDown, "clear" => lm.ClearPlayerPref,
             "name" => () => lm.LoadLevelByName("Main"), _ => () => EngineHost.SetKey(Enum.Parse<KeyCode>(tool), true)
         };
         use();

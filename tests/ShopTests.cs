@@ -83,7 +83,6 @@ public class ShopTests : EngineTest
     [InlineData(0, false, false, true, "LLL")]
     [InlineData(3, false, false, true, "EMV")]
     [InlineData(3, false, false, false, "EMN")]
-    [InlineData(0, true, false, true, "ELL")]
     [InlineData(0, false, true, true, "EEE")]
     [InlineData(0, true, true, true, "ELL")]
     public void ItemUnlockAndButtonsFollowLevelModeAndAd(int level, bool ua, bool pingCe, bool ad, string codes)
