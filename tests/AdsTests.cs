@@ -18,16 +18,8 @@ public class AdsTests : EngineTest
         Scene(() =>
         {
             Add<WBChannel>("Ch", c => c.isPingCe = pingCe);
-            GameObject it = Obj("Item", null, false);
-            it.AddComponent<RectTransform>(); it.AddComponent<CanvasGroup>();
-            Add<Image>("I", null, Add<Text>("T", null, it).gameObject);
-            w = Add<WBManager>("WB", m =>
-            {
-                m.pushItem = Obj("Push").AddComponent<RectTransform>(); m.load_msg = Obj("Ad").AddComponent<RectTransform>();
-                m.load_msg.sizeDelta = new Vector2(500, 0);
-                m.quitObj = Obj("Quit"); m.vivoFkObj = Obj("Fk"); m.GMBtn = Obj("GM"); m.GMPanel = Obj("GMP");
-                m.floatText = Add<UIFloatText>("Float", f => f.item = it.AddComponent<FloatTextItem>());
-            });
+            w = AddWb();
+            w.load_msg.sizeDelta = new Vector2(500, 0);
         });
         return w;
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 // Base of every test: a fresh engine world with its own save folder, and helpers that build objects the way
 // a scene's inspector does (fields set before Awake). Tests run one at a time: the engine's state is global.
@@ -44,6 +45,20 @@ public abstract class EngineTest : IDisposable
         T c = Obj(name, parent).AddComponent<T>();
         set?.Invoke(c);
         return c;
+    }
+
+    // WBManager as a scene holds it (call inside Scene): its float texts, whose template item is a CanvasGroup with
+    // a Text and the Text's icon, and its other UI fields; all on root when given.
+    protected static WBManager AddWb(GameObject root = null)
+    {
+        GameObject it = Obj("Item", root, false);
+        it.AddComponent<RectTransform>(); it.AddComponent<CanvasGroup>();
+        Add<Image>("Icon", null, Add<Text>("Text", null, it).gameObject);
+        WBManager w = root != null ? root.AddComponent<WBManager>() : Add<WBManager>("WB");
+        w.floatText = Add<UIFloatText>("Float", f => f.item = it.AddComponent<FloatTextItem>(), root);
+        (w.pushItem, w.load_msg) = (Add<RectTransform>("Push", null, root), Add<RectTransform>("Msg", null, root));
+        (w.quitObj, w.vivoFkObj, w.GMBtn, w.GMPanel) = (Obj("Quit", root), Obj("Fk", root), Obj("GM", root), Obj("GMP", root));
+        return w;
     }
 
     // A script's private serialized field, set or read as the inspector does.

@@ -80,11 +80,7 @@ public class FinishTests : EngineTest
 			Add<MonetizationManager>("MM");
 			Add<WBChannel>("CH");
 			Add<BuffManager>("BM");
-			var it = Obj("FT", null, false);
-			it.AddComponent<CanvasGroup>();
-			it.AddComponent<RectTransform>();
-			Add<Image>("I", null, Add<Text>("T", null, it).gameObject);
-			wb = Add<WBManager>("WB", w => Fill(w, "floatText", Add<UIFloatText>("F", u => u.item = it.AddComponent<FloatTextItem>())));
+			wb = AddWb();
 			more();
 		});
 	}

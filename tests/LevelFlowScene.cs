@@ -52,15 +52,7 @@ public abstract class LevelFlowScene : EngineTest, IDisposable
             Add<BuffManager>("Buffs", b => b.icons = icons, r);
             Add<WBAudioManager>("Audio", null, r);
             Add<MonetizationManager>("Money");
-            GameObject item = Obj("Item", r, false);
-            item.AddComponent<CanvasGroup>();
-            item.AddComponent<RectTransform>();
-            Obj("Icon", Add<Text>("Text", null, item).gameObject).AddComponent<Image>();
-            wb = r.AddComponent<WBManager>();
-            wb.floatText = Add<UIFloatText>("Float", f => f.item = item.AddComponent<FloatTextItem>(), r);
-            wb.pushItem = Obj("Push", r).AddComponent<RectTransform>();
-            wb.load_msg = Obj("Msg", r).AddComponent<RectTransform>();
-            (wb.quitObj, wb.vivoFkObj, wb.GMBtn, wb.GMPanel) = (Obj("Quit", r), Obj("Fk", r), Obj("GMBtn", r), Obj("GMPanel", r));
+            wb = AddWb(r);
         });
         EngineHost.RegisterScene(1, "Main", Main);
         SceneManager.LoadScene(1);

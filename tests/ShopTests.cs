@@ -23,12 +23,7 @@ public class ShopTests : EngineTest
     void Wb(bool pingCe = false)
     {
         Add<WBChannel>("ch", c => c.isPingCe = pingCe);
-        GameObject item = Add<RectTransform>("fi").gameObject;
-        item.AddComponent<CanvasGroup>();
-        item.SetActive(false);
-        Add<Image>("i", null, Add<Text>("t", null, item).gameObject);
-        ft = Add<UIFloatText>("ft", f => f.item = item.AddComponent<FloatTextItem>());
-        Add<WBManager>("wb", w => { w.pushItem = Add<RectTransform>("p"); w.load_msg = Add<RectTransform>("l"); w.quitObj = w.vivoFkObj = w.GMBtn = w.GMPanel = Obj("o"); w.floatText = ft; });
+        ft = AddWb().floatText;
     }
 
     // Items: i0 unlocked by default from level 2, i1 for money from level 1 (its button shows Flash's first skin), i2 by video from level 3.
