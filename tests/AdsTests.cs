@@ -28,6 +28,15 @@ public class AdsTests : EngineTest
 
     static M Mm(Action<M> set = null) => Add<M>("MM", set);
 
+    // The start's end: the first scene's WBManager.Awake meets the refused signature check and asks the host to quit.
+    [Fact]
+    public void RefusedSignatureEndsTheGameAfterTheFirstFrame()
+    {
+        EngineHost.RegisterScene(0, "Loading", () => { Add<WBChannel>("Ch"); AddWb(); });
+        EngineHost.LoadFirstScene(0);
+        Equal((1, "Application.Quit"), (EngineHost.RunUntilQuit(600), EngineHost.QuitReason));
+    }
+
     [Fact]
     public void ManagerShowsAdsAndTurnsErrorLogsIntoEvents()
     {
