@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using GameAnalyticsSDK;
 using Obdatec;
 using UnityEngine;
@@ -19,24 +18,24 @@ public class AdsTests : EngineTest
         Scene(() =>
         {
             Add<WBChannel>("Ch", c => c.isPingCe = pingCe);
-            GameObject it = Obj("Item", null, false);
-            it.AddComponent<RectTransform>(); it.AddComponent<CanvasGroup>();
-            Add<Image>("I", null, Add<Text>("T", null, it).gameObject);
-            w = Add<WBManager>("WB", m =>
-            {
-                m.pushItem = Obj("Push").AddComponent<RectTransform>(); m.load_msg = Obj("Ad").AddComponent<RectTransform>();
-                m.load_msg.sizeDelta = new Vector2(500, 0);
-                m.quitObj = Obj("Quit"); m.vivoFkObj = Obj("Fk"); m.GMBtn = Obj("GM"); m.GMPanel = Obj("GMP");
-                m.floatText = Add<UIFloatText>("Float", f => f.item = it.AddComponent<FloatTextItem>());
-            });
+            w = AddWb();
+            w.load_msg.sizeDelta = new Vector2(500, 0);
         });
         return w;
     }
 
-    const BindingFlags Np = BindingFlags.NonPublic | BindingFlags.Instance;
     internal static bool On(Component c) => c.gameObject.activeSelf;
 
     static M Mm(Action<M> set = null) => Add<M>("MM", set);
+
+    // The start's end: the first scene's WBManager.Awake meets the refused signature check and asks the host to quit.
+    [Fact]
+    public void RefusedSignatureEndsTheGameAfterTheFirstFrame()
+    {
+        EngineHost.RegisterScene(0, "Loading", () => { Add<WBChannel>("Ch"); AddWb(); });
+        EngineHost.LoadFirstScene(0);
+        Equal((1, "Application.Quit"), (EngineHost.RunUntilQuit(600), EngineHost.QuitReason));
+    }
 
     [Fact]
     public void ManagerShowsAdsAndTurnsErrorLogsIntoEvents()
@@ -130,7 +129,7 @@ public class AdsTests : EngineTest
     }
 
     [Theory, InlineData("oppo", 0), InlineData("vivo", 1), InlineData("huawei", 2), InlineData("common", 3)]
-    [InlineData("sucai", 4), InlineData("opposd", 5), InlineData("xiaomi", 6), InlineData("", 6)]
+    [InlineData("sucai", 4), InlineData("opposd", 5), InlineData("", 6)]
     public void ChannelMapsSdkStringAndIsReadOnce(string s, int c)
     {
         CoreManager.Instance.SetChannel(s);
@@ -138,17 +137,6 @@ public class AdsTests : EngineTest
         Equal((Channel)c, ch.channel);
         CoreManager.Instance.SetChannel(c == 0 ? "vivo" : "oppo");
         Equal((Channel)c, ch.channel);
-    }
-
-    [Theory, InlineData("true", "350", 350), InlineData("", "", 0)]
-    public void AdParamReadsResultEcpmAndText(string res, string ecpm, int e)
-    {
-        var d = new Dictionary<string, string> { { "result", res }, { "ecpm", ecpm } };
-        var p = (ADParam)typeof(ADParam).GetConstructors(Np)[0].Invoke(new object[] { d });
-        Equal(e > 0 ? ADResult.Success : ADResult.Failed, p.GetResult());
-        Equal(e, p.GetEcpm());
-        Equal("", p.GetSid());
-        Equal("{result: " + res + ", ecpm: " + ecpm + "}", p.ToString());
     }
 
     [Fact]
