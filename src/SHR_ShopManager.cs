@@ -44,7 +44,7 @@ public class SHR_ShopManager : MonoBehaviour
     // select an new item , if you are already selecting an item you will first unselect the current one
     public void SelectNewItem(SHR_ShopItem newItem)
     {
-        if (_currentlySelected != null)
+        if (_currentlySelected != null && _currentlySelected != newItem)
         {
             _currentlySelected.UnSelect();
         }

@@ -125,6 +125,7 @@ public class ShopTests : EngineTest
         Assert.Equal(ok ? 0 : gems, Bank);
         Assert.Equal(ok, PlayerPrefs.GetInt("i1AAZ") == 1);
         Assert.Equal(ok ? "已装备" : "", it[1].equipText.text);
+        Assert.Equal(1f, it[1].outline.effectColor.a);
         Assert.Equal(ok, sw._firstSkin.activeSelf);
         Assert.Equal(ok ? null : "钻石不足!", Float());
         Assert.Equal(!ok, MMVibrationManager.Played.Contains("Transient:0.9:0.1"));
