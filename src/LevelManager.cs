@@ -181,6 +181,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
                 buttonHero2.superHeroButton = currentLevel.heroButton2;
                 buttonHero2.SetupButton();
                 playerControlleur.superHerosAvailable.Add(currentLevel.heroButton2);
+                buttonHero2.gameObject.SetActive(true);
                 buttonHero3.gameObject.SetActive(false);
                 break;
             case 3:
@@ -193,6 +194,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
                 buttonHero3.superHeroButton = currentLevel.heroButton3;
                 buttonHero3.SetupButton();
                 playerControlleur.superHerosAvailable.Add(currentLevel.heroButton3);
+                buttonHero2.gameObject.SetActive(true);
                 buttonHero3.gameObject.SetActive(true);
                 break;
             default:

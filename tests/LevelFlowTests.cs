@@ -184,11 +184,13 @@ public class LevelFlowTests : LevelFlowScene
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void BonusLevel(bool viaLoadLevel)
+    [InlineData(false, 1)]
+    [InlineData(true, 2)]
+    [InlineData(true, 3)]
+    public void BonusLevel(bool viaLoadLevel, int heroes)
     {
-        Load(2);
+        Load(1);
+        lm._bonusLevel.GetComponent<Level>().differentHeros = heroes;
         if (viaLoadLevel)
             lm.LoadLevel(true);
         else
@@ -197,6 +199,7 @@ public class LevelFlowTests : LevelFlowScene
         Assert.True(lm._bonusLevel.activeSelf && lm.isBonusLevel);
         Assert.Equal(viaLoadLevel, rivals.All(r => !r.gameObject.activeSelf));
         Assert.Equal(viaLoadLevel, game.InGame && gc.gameStart);
+        Assert.Equal(H.Take(heroes), buttons.Where(b => b.gameObject.activeSelf).Select(b => b.superHeroButton));
     }
 
     [Theory]
