@@ -70,7 +70,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
     {
         int levelIndex = GetLevelIndex() - 1;
 
-        return levelHolder[Mathf.Max(0, levelIndex)].gameObject.GetComponent<Level>();
+        return levelHolder[(levelIndex + levelHolder.Count) % levelHolder.Count].gameObject.GetComponent<Level>();
     }
     public Level JsaisPas()
     {

@@ -62,7 +62,8 @@ public class FinishTests : EngineTest
 		b.isTrigger = trigger;
 	}
 
-	// The level scene (reloads counted) with the managers and the ad glue.
+	// The level scene (reloads counted) with the managers and the ad glue; level L (share 25) is the last of two
+	// prefabs, the one just played when the saved level wraps to the first (as at levels 1 and 3).
 	void W(Action more)
 	{
 		EngineHost.RegisterScene(0, "G", () => loads++);
@@ -72,7 +73,7 @@ public class FinishTests : EngineTest
 		{
 			Add<GameManager>("GM");
 			var lv = Add<Level>("L", l => l.ProgressUnlockHeroThisLevel = 25);
-			Add<LevelManager>("LM", l => { l.levelHolder = new List<GameObject> { lv.gameObject }; l._bonusLevel = Obj("B"); });
+			Add<LevelManager>("LM", l => { l.levelHolder = new List<GameObject> { Add<Level>("L0").gameObject, lv.gameObject }; l._bonusLevel = Obj("B"); });
 			for (int i = 0; i < 6; i++)
 				P[i] = Obj("P", null, false);
 			Add<UIController>("UI", u => u.panels = P);
