@@ -19,11 +19,13 @@ public class RN_BasicThief : MonoBehaviour
         for (int i = 0; i < _amountOfGemToDrop; i++)
         {
             Transform diamond = Instantiate(_gemToDropModel, transform.position, Quaternion.identity).transform;
+            RN_PickableGem gem = diamond.GetComponent<RN_PickableGem>();
+            gem.SetState(false);
             diamond.transform.localScale = Vector3.zero;
             diamond.DOScale(Vector3.one, 0.9f).SetEase(Ease.OutQuint);
             diamond.DOJump((transform.position + Vector3.forward * (Random.Range(25, 35))).SetX(0).SetY(1),
                 Random.Range(2, 5),
-                1, 1f);
+                1, 1f).OnComplete(() => { gem.SetState(true); });
         }
         
         VibrationManager.VibrateHeavy();

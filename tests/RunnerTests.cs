@@ -167,6 +167,8 @@ public class RunnerTests : EngineTest
             Enter(th[i].gameObject);
             Vector3 at = th[i].transform.position;
             Seconds(2f);
+            // a thief's gems count only when the player reaches them where they landed (the first's by the second)
+            Assert.Equal(5 * i, CurrencyManager.Instance.CurrencyForThisLevel);
             right[i] = an[0].TriggerLog[i] == "Punch_Right";
             Assert.Equal(new[] { "Death" }, th[i].GetComponent<Animator>().TriggerLog);
             Assert.Equal(at.x + (right[i] ? 10 : -10), th[i].transform.position.x, 2);
