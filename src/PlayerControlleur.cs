@@ -951,9 +951,9 @@ public class PlayerControlleur : MonoBehaviour
         if (newSuperHero == currentSuperHero || newSuperHero == SuperHero.None)
             playSmoke = false;
 
-        // Picking the hero marked perfect gives five gems and a short pop of the feedback, which
+        // Switching to the hero marked perfect gives five gems and a short pop of the feedback, which
         // grows in 0.2 s, holds 0.5 s, then shrinks.
-        if (_perfect && newSuperHero == _perfectSuperHero)
+        if (_perfect && newSuperHero == _perfectSuperHero && newSuperHero != currentSuperHero)
         {
             SpawnGems();
             _perfectFeedback.transform.DOScale(Vector3.one,0.2f).SetEase(Ease.OutBack).OnComplete((() =>

@@ -108,6 +108,7 @@ public class RaceTests : RaceScene
         Perfect(Antman, 0);
         Frames(3);
         B[1].ChangeHero();
+        B[1].ChangeHero(); // the hero in use again: no more gems
         Seconds(.25f);
         Equal(1, P._perfectFeedback.transform.localScale.x, 3);
         Seconds(1);
