@@ -70,7 +70,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
     {
         int levelIndex = GetLevelIndex() - 1;
 
-        return levelHolder[Mathf.Max(0, levelIndex)].gameObject.GetComponent<Level>();
+        return levelHolder[(levelIndex + levelHolder.Count) % levelHolder.Count].gameObject.GetComponent<Level>();
     }
     public Level JsaisPas()
     {
@@ -181,6 +181,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
                 buttonHero2.superHeroButton = currentLevel.heroButton2;
                 buttonHero2.SetupButton();
                 playerControlleur.superHerosAvailable.Add(currentLevel.heroButton2);
+                buttonHero2.gameObject.SetActive(true);
                 buttonHero3.gameObject.SetActive(false);
                 break;
             case 3:
@@ -193,6 +194,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
                 buttonHero3.superHeroButton = currentLevel.heroButton3;
                 buttonHero3.SetupButton();
                 playerControlleur.superHerosAvailable.Add(currentLevel.heroButton3);
+                buttonHero2.gameObject.SetActive(true);
                 buttonHero3.gameObject.SetActive(true);
                 break;
             default:
