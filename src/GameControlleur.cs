@@ -166,6 +166,11 @@ public class GameControlleur : MonoBehaviourSingleton<GameControlleur>
         {
             PauseGame(false);
             tutoImg.SetActive(false);
+            TutoFingers finger = FindObjectOfType<TutoFingers>();
+            if (finger)
+            {
+                finger.HideFinger();
+            }
         }
     }
     public void SetTextTuto(string textToPrompt)

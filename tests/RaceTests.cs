@@ -175,7 +175,7 @@ public class RaceTests : RaceScene
         Equal(0, Moved(10));
         NotEqual(y, f.transform.localPosition.y);
         B[1].ChangeHero();
-        False(G.gamePause || G.tutoImg.activeSelf);
+        False(G.gamePause || G.tutoImg.activeSelf || f.gameObject.activeSelf);
         Equal(Antman, P.currentSuperHero);
     }
 
