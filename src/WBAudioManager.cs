@@ -355,22 +355,22 @@ public class WBAudioManager : MonoBehaviour
         {
             source = audioSourcePool[audioSourcePool.Count - 1];
             audioSourcePool.RemoveAt(audioSourcePool.Count - 1);
-
-            if (type == SourceType.SFX)
-            {
-                if (isLoop)
-                {
-                    loopingSources.Add(source);
-                }
-                else
-                {
-                    playingSources.Add(source);
-                }
-            }
         }
         else//Create a new audio source.
         {
             source = this.gameObject.AddComponent<AudioSource>();
+        }
+
+        if (type == SourceType.SFX)
+        {
+            if (isLoop)
+            {
+                loopingSources.Add(source);
+            }
+            else
+            {
+                playingSources.Add(source);
+            }
         }
         return source;
     }

@@ -37,8 +37,9 @@ public class SettingsAudioTests : EngineTest
         AudioSource music = a.loopingSources.Single();
         True(music.isPlaying);
         Equal("1010", Icons());
+        AudioSource[] more = { a.PlayAudioClip("bgm"), a.PlayAudioClip("bgm"), a.PlayAudioClip("bgm", 1, 1, true) }; // two past the pool
         p.OnSound();
-        False(music.isPlaying);
+        False(music.isPlaying || more.Any(s => s.isPlaying));
         p.OnVirba();
         Equal("0101", Icons());
         False(MMVibrationManager.HapticsActive);
