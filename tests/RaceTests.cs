@@ -225,6 +225,7 @@ public class RaceTests : RaceScene
         Race(Flash, Hulk);
         Terrain("G");
         var car = Car(Wall, 2);
+        var car2 = Car(Wall, 12);
         Box(8, 0, 110, 200, 20);
         Frames(20, .02f);
         B[1].ChangeHero();
@@ -236,7 +237,7 @@ public class RaceTests : RaceScene
         Seconds(1.7f, .02f);
         Equal(0, car.transform.localScale.x, 3);
         Seconds(.5f, .02f);
-        True(car == null);
+        True(car == null && car2.GetComponent<Rigidbody>().velocity.z > 0);
     }
 
     [Fact]

@@ -56,8 +56,9 @@ namespace DG.Tweening
             int cycle = done ? Math.Max(total, 1) - 1 : (int)(elapsed / duration);
             float p = done ? 1f : (elapsed - cycle * duration) / duration;
             if (loopType == LoopType.Yoyo && cycle % 2 == 1) { p = 1f - p; }
-            apply?.Invoke(Evaluate(ease, p));
-            onUpdate?.Invoke();
+            // Like DOTween, a callback's exception is logged and the tween goes on to complete.
+            try { apply?.Invoke(Evaluate(ease, p)); onUpdate?.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
             if (done)
             {
                 active = false;
