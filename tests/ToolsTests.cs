@@ -60,6 +60,14 @@ public class ToolsTests : EngineTest
     }
 
     [Fact]
+    public void FollowLookingAtNoTargetYetWaitsQuietly()
+    {
+        Follow(x => { x.Target = null; x.LoockAtTarget = true; });
+        Frames(1);
+        Assert.Empty(Logs);
+    }
+
+    [Fact]
     public void SmoothFollowIsCappedPerSecond()
     {
         var f = Follow(x => { x.Z = true; x.SmoothMove = true; x.SmoothFollowMaxSpeed = 6; });

@@ -55,7 +55,8 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
         public void Rotate(Vector3 eulers) => lr = lr * Quaternion.Euler(eulers);
-        public void LookAt(Transform target) => LookAt(target.position);
+        // Like the engine, a missing target does nothing.
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
 
         public void LookAt(Vector3 worldPosition)
         {
