@@ -96,7 +96,14 @@ public class FinalHandler : MonoBehaviour
         // of directly here.
         DOVirtual.DelayedCall(0f, () =>
         {
-            GameControlleur.Instance.player.SetPerfectState(_perfectState);
+            if (_playerInteractions)
+            {
+                _playerInteractions.OnFinalEnds();
+            }
+            else
+            {
+                GameControlleur.Instance.player.SetPerfectState(_perfectState);
+            }
             UIController.Instance.HidePanel(UIPanelName.FINAL);
         });
     }
@@ -116,6 +123,12 @@ public class FinalHandler : MonoBehaviour
 
             _hasBeenActivated = true;
             _hasStarted = true;
+            // A runner scene's player takes the final through its interactions, jumping to the end.
+            if (_playerInteractions)
+            {
+                _playerInteractions.OnFinalStarts(_endFinalPosition.position);
+                return;
+            }
             GameControlleur.Instance.player.OnFinalStarts(_badGuy.transform);
             GameControlleur.Instance.DisableIA();
             UIController.Instance.ShowPanelInstantly(UIPanelName.FINAL);

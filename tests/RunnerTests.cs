@@ -3,6 +3,7 @@ using Cinemachine;
 using MoreMountains.NiceVibrations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The runner rig as its scene joins it: player (controller, interactions, animation, model switcher with
@@ -221,9 +222,12 @@ public class RunnerTests : EngineTest
     }
 
     [Fact]
-    public void FinalSlowsTimeJumpsToTheEndThenHandsOverTheCameras()
+    public void FinishSlowsTimeJumpsToTheEndAndTheGaugeHandsOverTheCameras()
     {
-        pi.OnFinalStarts(Vector3.forward * 40);
+        Transform end = Obj("E").transform;
+        end.position = Vector3.forward * 40;
+        Enter(S(Box("F").AddComponent<FinalHandler>(), "_endFinalPosition", end, "_finalDuration", 6.25f,
+            "_jaufeFill", Add<Image>("J"), "_perfectFeedback", Add<Text>("B")).gameObject);
         Assert.True(fin.activeSelf);
         Assert.Equal(new[] { 0, 1, 0, 0 }, Priorities);
         Assert.Contains("FinalAttack", an[0].TriggerLog);
@@ -232,13 +236,13 @@ public class RunnerTests : EngineTest
         Assert.True(P.z < 38.9f);
         Seconds(0.3f);
         Assert.True(Vector3.Distance(P, new Vector3(0, 0.22f, 39)) < 0.01f);
-
-        pi.OnFinalEnds();
+        Seconds(0.1f); // the gauge ends 6.25 s after the start
+        Assert.False(fin.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0.02f, Time.fixedDeltaTime, 4);
-        Seconds(0.55f);
+        Seconds(0.5f);
         Assert.Equal(0, cams[2].Priority);
-        Seconds(0.1f);
+        Seconds(0.15f);
         Assert.Equal(new[] { 0, 1, 10, 0 }, Priorities);
         pi.TriggerCamLast();
         Assert.Equal(new[] { 0, 0, 0, 1 }, Priorities);
