@@ -176,7 +176,7 @@ public class RaceTests : RaceScene
         Equal(0, Moved(10));
         NotEqual(y, f.transform.localPosition.y);
         B[1].ChangeHero();
-        False(G.gamePause || G.tutoImg.activeSelf);
+        False(G.gamePause || G.tutoImg.activeSelf || f.gameObject.activeSelf);
         Equal(Antman, P.currentSuperHero);
     }
 
@@ -226,6 +226,7 @@ public class RaceTests : RaceScene
         Race(Flash, Hulk);
         Terrain("G");
         var car = Car(Wall, 2);
+        var car2 = Car(Wall, 12);
         Box(8, 0, 110, 200, 20);
         Frames(20, .02f);
         B[1].ChangeHero();
@@ -237,7 +238,7 @@ public class RaceTests : RaceScene
         Seconds(1.7f, .02f);
         Equal(0, car.transform.localScale.x, 3);
         Seconds(.5f, .02f);
-        True(car == null);
+        True(car == null && car2.GetComponent<Rigidbody>().velocity.z > 0);
     }
 
     [Fact]
