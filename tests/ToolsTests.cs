@@ -331,6 +331,6 @@ public class ToolsTests : EngineTest
         d.agentToDebug.SetDestination(new Vector3(0, 0, 9));
         Frames(1);
         Assert.True(l.enabled && d.hasPath);
-        Assert.Equal(2, l.positionCount);
+        Assert.Equal(new[] { Vector3.zero, new Vector3(0, 0, 9) }, Get<Vector3[]>(l, "points")); // the agent's path corners
     }
 }
