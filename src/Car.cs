@@ -18,7 +18,8 @@ public class Car : MonoBehaviour
  {
   
   // The shrink starts 0.75 s after the hit and lasts 0.8 s, so the thrown car stays visible first.
-  DOVirtual.DelayedCall(0.75f, () => transform.DOScale(Vector3.zero, .8f).SetEase(Ease.InBack));
+  // A car already destroyed on a building by then is not shrunk.
+  DOVirtual.DelayedCall(0.75f, () => { if (this) transform.DOScale(Vector3.zero, .8f).SetEase(Ease.InBack); });
   _impactFX.gameObject.SetActive(true);
     // Unparented so the effect keeps playing after the car is destroyed.
     _impactFX.transform.parent = null;

@@ -68,9 +68,8 @@ public class GameControlleur : MonoBehaviourSingleton<GameControlleur>
             if (player)
             {
                 player.isDancing = true;
+                player.isRunning = false;
             }
-
-            player.isRunning = false;
         }
         
     }

@@ -86,7 +86,7 @@ public class GameManager : MonoBehaviour
         UIController.Instance.ShowPanel(UIPanelName.GAMEPLAY, true);
         
         //GameAnalytics
-        GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, LevelManager.Instance.CurrentLevelIndex.ToString("00"));
+        GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, LevelManager.Instance.CurrentLevelIndex.ToString("000"));
         
         TjManager.Instance.StartLevel("L_"+LevelManager.Instance.CurrentLevelIndex);
     }

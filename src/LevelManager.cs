@@ -116,9 +116,9 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
             for (int i = 0; i < levelHolder.Count; i++)
             {
                 levelHolder[i].SetActive(false);
-                SetupButtonHero(_bonusLevel.GetComponent<Level>());
-                SetupIA(true);
             }
+            SetupButtonHero(_bonusLevel.GetComponent<Level>());
+            SetupIA(true);
             _bonusLevel.SetActive(true);
 
             GameControlleur.Instance.DisableIA();

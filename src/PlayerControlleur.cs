@@ -1189,6 +1189,7 @@ public class PlayerControlleur : MonoBehaviour
                 VARIABLE.SetBool("Detected", isDetectByEnnemy);
                 VARIABLE.SetBool("Final", _isInFinal);
                 VARIABLE.SetBool("Baloon", InBaloon);
+                VARIABLE.SetBool("vertigo", _vertigo);
             }
         }
 

@@ -22,8 +22,8 @@ public class PushItem : MonoBehaviour
     [SerializeField]
     int loopTime = 15;
     /// <summary>
-    /// Counts frames while the manager's active flag is set; it is never reset, so the reload fires
-    /// only on the first time it reaches zero.
+    /// Counts frames while the manager's active flag is set; it is reset when the reload fires, so
+    /// each time the flag is set the reload comes two frames later.
     /// </summary>
     private int reloopTime = 2;
     private XYXFileType fileType = XYXFileType.Image;
@@ -141,6 +141,7 @@ public class PushItem : MonoBehaviour
                 finishFun(request);
             }
         }
+        request.Dispose();
     }
 
     private string SaveImageCache(string url, byte[] data)
@@ -202,6 +203,10 @@ public class PushItem : MonoBehaviour
         fileType = GetFileType(xyxItem);
         mediaPlayer.enabled = fileType == XYXFileType.Video;
         iconRawImage.gameObject.SetActive(!mediaPlayer.enabled);
+        // The downloads below may finish after a later call has taken another entry, so their
+        // callbacks keep this entry and its type.
+        NativeListItem item = xyxItem;
+        XYXFileType type = fileType;
         if (fileType == XYXFileType.Video)
         {
             string path = videoCachePath + xyxItem.video.GetHashCode() + ".mp4";
@@ -227,7 +232,7 @@ public class PushItem : MonoBehaviour
                 {
                     this.iconRawImage.texture = DownloadHandlerTexture.GetContent(w);
 
-                    MonoSingleton<XyxManager, XyxBase>.Instance.XyxAdClickExposure(false, xyxItem.id);
+                    MonoSingleton<XyxManager, XyxBase>.Instance.XyxAdClickExposure(false, item.id);
                     isLoaded = true;
                     if (isVisible)
                     {
@@ -250,7 +255,7 @@ public class PushItem : MonoBehaviour
         StartCoroutine(DownLoad(url, fileType, (UnityWebRequest w) =>
         {
             Debug.Log("PushItem OnClick22 : " + url);
-            if (fileType == XYXFileType.Video)
+            if (type == XYXFileType.Video)
             {
                 string filePath = SaveVideoCache(url, w.downloadHandler.data);
                 // The saved path is absolute; AVPro is passed the persistent-data location as
@@ -258,7 +263,7 @@ public class PushItem : MonoBehaviour
                 mediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.RelativeToPeristentDataFolder, filePath);
                 isLoaded = true;
             }
-            else if (fileType == XYXFileType.Image)
+            else if (type == XYXFileType.Image)
             {
                 this.iconRawImage.texture = DownloadHandlerTexture.GetContent(w);
                 SaveImageCache(url, w.downloadHandler.data);
@@ -268,7 +273,7 @@ public class PushItem : MonoBehaviour
                     SetVisible(isVisible);
                 }
             }
-            MonoSingleton<XyxManager, XyxBase>.Instance.XyxAdClickExposure(false, xyxItem.id);
+            MonoSingleton<XyxManager, XyxBase>.Instance.XyxAdClickExposure(false, item.id);
         }));
     }
 
@@ -291,6 +296,7 @@ public class PushItem : MonoBehaviour
             if (reloopTime == 0)
             {
                 Debug.Log("reloopTime2 = " + reloopTime);
+                reloopTime = 2;
                 MonoSingleton<XyxManager, XyxBase>.Instance.setIsActive(false);
                 OnClick(false);
             }

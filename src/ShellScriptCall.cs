@@ -22,6 +22,12 @@ public class ShellScriptCall
 
         process.Start();
 
+        // The output is read to its end and the command waited for, so a full pipe never blocks it,
+        // the process is released, and a following command (the terminal's) finds this one done.
+        process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        process.Dispose();
+
         process = null;
     }
 

@@ -21,9 +21,9 @@ public class ThemeManager : MonoBehaviourSingleton<ThemeManager>
         
         currentConsecutiveTheme = PlayerPrefs.GetInt("ConsecutiveTheme", 0);
         currentThemeIndex = PlayerPrefs.GetInt("CurrentThemeIndex", 0);
-        // A theme lasts three loads. The counter values 0, 1 and 2 keep it; at 3 it resets and the
-        // index advances.
-        if (currentConsecutiveTheme >= 3)
+        // A theme lasts ChangeThemeFreq loads. For example, with 3 the counter values 0, 1 and 2
+        // keep it; at 3 it resets and the index advances.
+        if (currentConsecutiveTheme >= ChangeThemeFreq)
         {
             currentConsecutiveTheme = 0;
             currentThemeIndex++;

@@ -250,6 +250,7 @@ public class UpgradeManager : MonoBehaviour
 		for (int i = 0; i < _currentUnlockedPopupIndex + 1; i++) {
 			_upgrades [i].Unlock ();
 		}
+		_currentUnlockedPopupIndex++;
 
     }
 

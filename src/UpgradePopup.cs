@@ -169,8 +169,9 @@ public class UpgradePopup : MonoBehaviour {
     {
 		UpgradeManager.Instance.SetLastClicked(this);
 
-        // _canBuy comes from the last UpdateDisplay call, not from a fresh currency check.
-        if (_canBuy)
+        // _canBuy comes from the last UpdateDisplay call, so the bank is checked again: the level
+        // is raised only when the price can still be paid.
+        if (_canBuy && CurrencyManager.Instance.totalCurrency >= _price)
         {
 
 			UpgradeManager.Instance.BuyUpgradeFlash (true);

@@ -284,13 +284,15 @@ public class WBAudioManager : MonoBehaviour
         for (int i = 0; i < playingSources.Count; i++)
         {
             playingSources[i].Pause();
-            pausedStateList.Add(playingSources[i]);
+            if (!pausedStateList.Contains(playingSources[i]))
+                pausedStateList.Add(playingSources[i]);
         }
 
         for (int i = 0; i < loopingSources.Count; i++)
         {
             loopingSources[i].Pause();
-            pausedStateList.Add(loopingSources[i]);
+            if (!pausedStateList.Contains(loopingSources[i]))
+                pausedStateList.Add(loopingSources[i]);
         }
     }
 

@@ -69,7 +69,7 @@ public class LevelFlowTests : LevelFlowScene
             {
                 for (int i = 0; i < 3; i++)
                     th[i] = Add<Theme>("Theme", t => (t.FogDensity, t.FogColor, t.GlobalTheme) = (i, new Color(i, 0, 0), Obj("Root")));
-                Add<ThemeManager>("Themes", m => (m.AllThemes, m.mainCamera) = (th.ToList(), cam = Add<Camera>("Cam")));
+                Add<ThemeManager>("Themes", m => (m.AllThemes, m.mainCamera, m.ChangeThemeFreq) = (th.ToList(), cam = Add<Camera>("Cam"), 3));
             });
             int on = Array.FindIndex(th, t => t.GlobalTheme.activeSelf);
             order += on;
@@ -125,7 +125,7 @@ public class LevelFlowTests : LevelFlowScene
             game.GameOver();
         Assert.True(panels[(int)panel].activeSelf);
         Assert.Equal(new[] { "start", "score5", "score3", "end:" + panel }, ev);
-        Assert.Equal(new[] { "Progression:Start:02", "Progression:" + ga + ":002" }, GameAnalytics.Events.Where(e => e[0] == 'P'));
+        Assert.Equal(new[] { "Progression:Start:002", "Progression:" + ga + ":002" }, GameAnalytics.Events.Where(e => e[0] == 'P'));
         Assert.Equal(new[] { "StartLevel:L_2", tj + ":L_2:" }, TjManager.Instance.Events);
         Assert.Equal(new[] { "Transient:" + haptic }, MMVibrationManager.Played);
         Assert.Equal((savedAfter, savedAfter), (PlayerPrefs.GetInt("LM_CurrentLevel"), PlayerPrefs.GetInt("Key_GlobalLevel")));

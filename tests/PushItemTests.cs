@@ -58,6 +58,18 @@ public class PushItemTests : EngineTest
     }
 
     [Fact]
+    public void DownloadEndingAfterTheNextEntryIsTakenKeepsItsOwnEntry()
+    {
+        string url = "file://" + Png(Application.persistentDataPath + "/a.png");
+        PushItem p = Tile("icon", url);
+        X.AddEntry("adlist", new NativeListItem { id = "B", renderType = "video", video = url });
+        p.OnClick(false); // A's image download starts; Start then takes B, a video, before it ends
+        Until(() => X.Exposures.Count == 2);
+        Contains("A", X.Exposures);
+        True(File.Exists(p.imageCachePath + url.GetHashCode() + ".png"));
+    }
+
+    [Fact]
     public void TileHidesWithoutEntry()
     {
         PushItem p = Tile("icon", Missing, 0);
@@ -117,6 +129,10 @@ public class PushItemTests : EngineTest
         Frames(2);
         False(X.getIsActive());
         Equal(new[] { "A", "B", "A" }, X.Exposures);
+        X.setIsActive(true); // set again later in the session: it reloads again
+        Frames(2);
+        False(X.getIsActive());
+        Equal(4, X.Exposures.Count);
         Empty(X.Clicks);
     }
 }

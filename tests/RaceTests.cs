@@ -280,7 +280,7 @@ public class RaceTests : RaceScene
         True(R[1].vertigoFx.activeSelf && Anim(R[1]).GetBool("vertigo"));
         Frames(15, .02f);
         True(R[0].transform.position.z > 0);
-        False(R[1].vertigoFx.activeSelf);
+        False(R[1].vertigoFx.activeSelf || Anim(R[1]).GetBool("vertigo"));
     }
 
     [Fact]

@@ -217,6 +217,15 @@ public class ShopTests : EngineTest
         Assert.Equal("200", Get<TextMeshProUGUI>(pops[0], "_priceText").text);
     }
 
+    [Fact]
+    public void HeroUpgradeAfterGemsDropSinceDisplayKeepsLevel()
+    {
+        Up(100);
+        CurrencyManager.Instance.RemoveCurrency(50); // no display refresh: the popup still shows it can buy
+        pops[1].BuyUpgradeFlash();
+        Assert.Equal((50, "等级:1", "钻石不足!"), (Bank, Get<Text>(pops[1], "_levelText").text, Float()));
+    }
+
     [Theory]
     [InlineData(true)]
     [InlineData(false)]

@@ -9,7 +9,7 @@ namespace GameAnalyticsSDK
 
     public static class GameAnalytics
     {
-        // For tests: "Progression:Start:01", "Design:Error"...
+        // For tests: "Progression:Start:001", "Design:Error"...
         public static readonly List<string> Events = new List<string>();
 
         static GameAnalytics()
