@@ -285,14 +285,18 @@ public class WBAudioManager : MonoBehaviour
         {
             playingSources[i].Pause();
             if (!pausedStateList.Contains(playingSources[i]))
+            {
                 pausedStateList.Add(playingSources[i]);
+            }
         }
 
         for (int i = 0; i < loopingSources.Count; i++)
         {
             loopingSources[i].Pause();
             if (!pausedStateList.Contains(loopingSources[i]))
+            {
                 pausedStateList.Add(loopingSources[i]);
+            }
         }
     }
 
