@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: final gauge, villain and walls, win and lose screens, hero popup and x3 needle.
+// The final gauge, villain and walls, win and lose screens, hero popup and x3 needle.
 public class FinishTests : EngineTest
 {
 	const BindingFlags B = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
