@@ -14,9 +14,9 @@ public class GameObjectRepeater : MonoBehaviour
     [ContextMenu("Clone Target")]
     public void CloneTarget()
     {
-        Vector3 zeroPosition = Vector3.zero;
-        Vector3 currentPos = Vector3.zero;
-        Vector3 currentPos2 = Vector3.zero;
+        Vector3 xOffset = Vector3.zero;
+        Vector3 xyOffset = Vector3.zero;
+        Vector3 zOffset = Vector3.zero;
 
         if (Target == null)
         {
@@ -35,24 +35,24 @@ public class GameObjectRepeater : MonoBehaviour
         // 4.
         for (int z = 0; z < CloneCount.z; z++)
         {
-            currentPos2 = (float)z * Vector3.forward * DistanceBetweenClones.z;
+            zOffset = z * Vector3.forward * DistanceBetweenClones.z;
 
             for (int x = 0; x < CloneCount.x; x++)
             {
-                GameObject cl = GameObject.Instantiate(Target, transform);
+                GameObject clone = GameObject.Instantiate(Target, transform);
 
-                zeroPosition = DistanceBetweenClones.x * Vector3.right * x;
+                xOffset = DistanceBetweenClones.x * Vector3.right * x;
 
-                cl.transform.localPosition = zeroPosition + currentPos2;
+                clone.transform.localPosition = xOffset + zOffset;
 
                 // Starts at 1 because the clone made just above already fills the j = 0 layer.
                 for (int j = 1; j < CloneCount.y; j++)
                 {
-                    GameObject cl2 = GameObject.Instantiate(Target, transform);
+                    GameObject stackedClone = GameObject.Instantiate(Target, transform);
 
-                    currentPos = zeroPosition + Vector3.up * j * DistanceBetweenClones.y;
+                    xyOffset = xOffset + Vector3.up * j * DistanceBetweenClones.y;
 
-                    cl2.transform.localPosition = currentPos + currentPos2;
+                    stackedClone.transform.localPosition = xyOffset + zOffset;
                 }
             }
         }

@@ -257,14 +257,14 @@ public class MonetizationManager : MonoBehaviour
             return;
     }
 
-    private void OnBannerAdFailedToLoad(string arg1, int arg2)
+    private void OnBannerAdFailedToLoad(string adUnitId, int errorCode)
     {
         // Cancelling first leaves at most one banner retry pending, two seconds out.
         CancelInvoke("LoadBannerAd");
         Invoke("LoadBannerAd", 2);
     }
 
-    private void OnBannerAdLoaded(string obj)
+    private void OnBannerAdLoaded(string adUnitId)
     {
         ShowBanner();
     }

@@ -219,13 +219,13 @@ public class PlayerControlleur : MonoBehaviour
             if (_IAHasWon)
             {
                 gameObject.SetActive(true);
-                foreach (var VARIABLE in allAnimator)
+                foreach (var animator in allAnimator)
                 {
                     _splash.SetActive(false);
                     flashRunFX.gameObject.SetActive(false);
-                    VARIABLE.SetBool("IsRunning", false);
-                    VARIABLE.SetBool("Dance", true);
-                    VARIABLE.SetBool("vertigo", false);
+                    animator.SetBool("IsRunning", false);
+                    animator.SetBool("Dance", true);
+                    animator.SetBool("vertigo", false);
                 }
                 speedToUse = 0;
 
@@ -238,9 +238,9 @@ public class PlayerControlleur : MonoBehaviour
                 // ResetAnim after 5 s. The early return keeps normal animation sync off meanwhile.
                 if (_vertigoTimer == 0)
                 {
-                    foreach (var VARIABLE in allAnimator)
+                    foreach (var animator in allAnimator)
                     {
-                        VARIABLE.SetBool("vertigo",true);
+                        animator.SetBool("vertigo",true);
                     }
                 }
                 _vertigoTimer += Time.deltaTime;
@@ -264,11 +264,11 @@ public class PlayerControlleur : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.UpArrow))
         {
-            foreach (var VARIABLE in allAnimator)
+            foreach (var animator in allAnimator)
             {
-                if (VARIABLE.isActiveAndEnabled)
+                if (animator.isActiveAndEnabled)
                 {
-                    VARIABLE.SetBool("Baloon", true);
+                    animator.SetBool("Baloon", true);
                 }
             }
         }
@@ -332,19 +332,19 @@ public class PlayerControlleur : MonoBehaviour
         _splash.SetActive(false);
         speedToUse = 0;
         _isInFinal = true;
-        foreach (var VARIABLE in allAnimator)
+        foreach (var animator in allAnimator)
         {
-            VARIABLE.SetBool("Run", false);
-            VARIABLE.SetBool("Swim", false);
-            VARIABLE.SetBool("Climb", false);
-            VARIABLE.SetBool("Dance", false);
-            VARIABLE.SetBool("Lose", false);
-            VARIABLE.SetBool("OnBuilding", false);
-            VARIABLE.SetBool("Attack", false);
-            VARIABLE.SetBool("Blocked", false);
-            VARIABLE.SetBool("Detected", false);
-            VARIABLE.SetBool("Final", true);
-            VARIABLE.SetBool("vertigo", false);
+            animator.SetBool("Run", false);
+            animator.SetBool("Swim", false);
+            animator.SetBool("Climb", false);
+            animator.SetBool("Dance", false);
+            animator.SetBool("Lose", false);
+            animator.SetBool("OnBuilding", false);
+            animator.SetBool("Attack", false);
+            animator.SetBool("Blocked", false);
+            animator.SetBool("Detected", false);
+            animator.SetBool("Final", true);
+            animator.SetBool("vertigo", false);
         }
         _normalCam.Priority = 0;
         _finalCamWallBreak.Priority = 0;
@@ -1073,9 +1073,9 @@ public class PlayerControlleur : MonoBehaviour
         // too.
         if (isJumping)
         {
-            foreach (var VARIABLES in allAnimator)
+            foreach (var animator in allAnimator)
             {
-                VARIABLES.SetTrigger("Jump");
+                animator.SetTrigger("Jump");
             }
         }
     }
@@ -1093,13 +1093,13 @@ public class PlayerControlleur : MonoBehaviour
     {
         isJumping = true;
         isRunning = false;
-        foreach (var VARIABLES in allAnimator)
+        foreach (var animator in allAnimator)
         {
-            VARIABLES.SetBool("Run", isRunning);
+            animator.SetBool("Run", isRunning);
         }
-        foreach (var VARIABLES in allAnimator)
+        foreach (var animator in allAnimator)
         {
-            VARIABLES.SetTrigger("Jump");
+            animator.SetTrigger("Jump");
         }
 
         Vector3 posToJumpTo = new Vector3(transform.position.x, 0.5f, transform.position.z + distanceJump);
@@ -1115,9 +1115,9 @@ public class PlayerControlleur : MonoBehaviour
         {
             isJumping = false;
             isRunning = true;
-            foreach (var VARIABLES in allAnimator)
+            foreach (var animator in allAnimator)
             {
-                VARIABLES.SetBool("Run", isRunning);
+                animator.SetBool("Run", isRunning);
             }
 
             if (!isIA)
@@ -1164,9 +1164,9 @@ public class PlayerControlleur : MonoBehaviour
     /// </summary>
     public void ResetAnim()
     {
-        foreach (var VARIABLE in allAnimator)
+        foreach (var animator in allAnimator)
         {
-            if (VARIABLE.isActiveAndEnabled)
+            if (animator.isActiveAndEnabled)
             {
                 if (CheckBuilding())
                 {
@@ -1178,18 +1178,18 @@ public class PlayerControlleur : MonoBehaviour
                     isRunning = false;
                 }
 
-                VARIABLE.SetBool("Run", isRunning);
-                VARIABLE.SetBool("Swim", isSwimming);
-                VARIABLE.SetBool("Climb", isClimbing);
-                VARIABLE.SetBool("Dance", isDancing);
-                VARIABLE.SetBool("Lose", isAngry);
-                VARIABLE.SetBool("OnBuilding", isOnABuilding);
-                VARIABLE.SetBool("Attack", isAttacking);
-                VARIABLE.SetBool("Blocked", isBlocked);
-                VARIABLE.SetBool("Detected", isDetectByEnnemy);
-                VARIABLE.SetBool("Final", _isInFinal);
-                VARIABLE.SetBool("Baloon", InBaloon);
-                VARIABLE.SetBool("vertigo", _vertigo);
+                animator.SetBool("Run", isRunning);
+                animator.SetBool("Swim", isSwimming);
+                animator.SetBool("Climb", isClimbing);
+                animator.SetBool("Dance", isDancing);
+                animator.SetBool("Lose", isAngry);
+                animator.SetBool("OnBuilding", isOnABuilding);
+                animator.SetBool("Attack", isAttacking);
+                animator.SetBool("Blocked", isBlocked);
+                animator.SetBool("Detected", isDetectByEnnemy);
+                animator.SetBool("Final", _isInFinal);
+                animator.SetBool("Baloon", InBaloon);
+                animator.SetBool("vertigo", _vertigo);
             }
         }
 

@@ -41,16 +41,16 @@ public class RacePosition : MonoBehaviour
     {
         // InverseLerp clamps to 0..1, e.g. start 0, end 200 and position 50 give 0.25, and a racer
         // past the finish stays at 1.
-        float num = Mathf.InverseLerp(playerStartPosition.z, EndingPosition.z, player.transform.position.z);
-        playerPositionUI.position = Vector3.Lerp(startPos.position, endPos.position, num);
-        sliderProgression.value = num;
+        float progress = Mathf.InverseLerp(playerStartPosition.z, EndingPosition.z, player.transform.position.z);
+        playerPositionUI.position = Vector3.Lerp(startPos.position, endPos.position, progress);
+        sliderProgression.value = progress;
     }
 
     private void UpdateIAPosition()
     {
         // The rival uses the player's start as its origin, so a different rival start shifts its
         // marker.
-        float num = Mathf.InverseLerp(playerStartPosition.z, EndingPosition.z, IA.transform.position.z);
-        IAPositionUI.position = Vector3.Lerp(startPos.position, endPos.position, num);
+        float progress = Mathf.InverseLerp(playerStartPosition.z, EndingPosition.z, IA.transform.position.z);
+        IAPositionUI.position = Vector3.Lerp(startPos.position, endPos.position, progress);
     }
 }

@@ -63,7 +63,7 @@ public class WBManager : MonoBehaviour
         GMBtn.SetActive(WBChannel.Instance.isTest);
         GMPanel.SetActive(false);
     }
-    public void TrackLogMsg(string str1, string str2, LogType type)
+    public void TrackLogMsg(string condition, string stackTrace, LogType type)
     {
         if (type == LogType.Exception)
         {
@@ -149,10 +149,10 @@ public class WBManager : MonoBehaviour
         }
 
         HideNativeAd();
-        ADManager.ADCallback callback = (val1, val2) =>
+        ADManager.ADCallback callback = (result, param) =>
         {
-            onComplete?.Invoke(val1 == ADResult.Success);
-            if (val1 == ADResult.Success)
+            onComplete?.Invoke(result == ADResult.Success);
+            if (result == ADResult.Success)
             {
                 TjManager.Instance.TJCustomEvent("Video", adName);
             }
