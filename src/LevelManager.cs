@@ -72,7 +72,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
 
         return levelHolder[(levelIndex + levelHolder.Count) % levelHolder.Count].gameObject.GetComponent<Level>();
     }
-    public Level JsaisPas()
+    public Level GetCurrentLevelData()
     {
         int levelIndex = GetLevelIndex();
 
@@ -104,7 +104,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
                 if (i == currentPrefabIndex)
                 {
                     levelHolder[i].gameObject.SetActive(true);
-                    SetupButtonHero(JsaisPas());
+                    SetupButtonHero(GetCurrentLevelData());
                     SetupIA();
                 }
                 else
@@ -135,25 +135,25 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
     {
         if (IAControlleur != null && IAControlleur.isIA)
         {
-            Level Jsuistueparcequejaimepasses;
-            Jsuistueparcequejaimepasses = _bonusLevel.GetComponent<Level>();
+            Level bonusLevelData;
+            bonusLevelData = _bonusLevel.GetComponent<Level>();
             if (!bonus)
             {
-                IAControlleur.superHerosAvailable.Add(JsaisPas().heroButton1);
-                IAControlleur1.superHerosAvailable.Add(JsaisPas().heroButton1);
-                IAControlleur.superHerosAvailable.Add(JsaisPas().heroButton2);
-                IAControlleur1.superHerosAvailable.Add(JsaisPas().heroButton2);
-                IAControlleur.superHerosAvailable.Add(JsaisPas().heroButton3);
-                IAControlleur1.superHerosAvailable.Add(JsaisPas().heroButton3);
+                IAControlleur.superHerosAvailable.Add(GetCurrentLevelData().heroButton1);
+                IAControlleur1.superHerosAvailable.Add(GetCurrentLevelData().heroButton1);
+                IAControlleur.superHerosAvailable.Add(GetCurrentLevelData().heroButton2);
+                IAControlleur1.superHerosAvailable.Add(GetCurrentLevelData().heroButton2);
+                IAControlleur.superHerosAvailable.Add(GetCurrentLevelData().heroButton3);
+                IAControlleur1.superHerosAvailable.Add(GetCurrentLevelData().heroButton3);
             }
             else
             {
-                IAControlleur.superHerosAvailable.Add(Jsuistueparcequejaimepasses.heroButton1);
-                IAControlleur1.superHerosAvailable.Add(Jsuistueparcequejaimepasses.heroButton1);
-                IAControlleur.superHerosAvailable.Add(Jsuistueparcequejaimepasses.heroButton2);
-                IAControlleur1.superHerosAvailable.Add(Jsuistueparcequejaimepasses.heroButton2);
-                IAControlleur.superHerosAvailable.Add(Jsuistueparcequejaimepasses.heroButton3);
-                IAControlleur1.superHerosAvailable.Add(Jsuistueparcequejaimepasses.heroButton3);
+                IAControlleur.superHerosAvailable.Add(bonusLevelData.heroButton1);
+                IAControlleur1.superHerosAvailable.Add(bonusLevelData.heroButton1);
+                IAControlleur.superHerosAvailable.Add(bonusLevelData.heroButton2);
+                IAControlleur1.superHerosAvailable.Add(bonusLevelData.heroButton2);
+                IAControlleur.superHerosAvailable.Add(bonusLevelData.heroButton3);
+                IAControlleur1.superHerosAvailable.Add(bonusLevelData.heroButton3);
             }
         }
         else Debug.LogError("IA is not set in Level Manager");
