@@ -33,14 +33,14 @@ public class WbUIWin : MonoBehaviour
             Level cLevel = MonoBehaviourSingleton<LevelManager>.Instance.GetLevel();
             // Adds this level's share to the stored fill; at 100 or more a hero unlock is due.
             float currentFillAmount = (float)(PlayerPrefs.GetInt(CURRENT_FILL_KEY, 0) + cLevel.ProgressUnlockHeroThisLevel);
-            bool isADReady = true;
+            bool showNativeAd = true;
             // The fill is reset and the index moves on even if the ad is not ready, so that unlock
             // is passed over without a popup.
             if (currentFillAmount >= 100f)
             {
                 if (WBManager.Instance.IsADReady(WbVideoStr.dj_mfzs))
                 {
-                    isADReady = false;
+                    showNativeAd = false;
                     //弹窗情况，玩家获得新超人
                     _heroPopus[currentPopupIndex].gameObject.SetActive(true);
                     _heroPopus[currentPopupIndex].gameObject.transform.DOScale(Vector3.one * 1.35f, 0.2f).SetEase(Ease.OutBack);
@@ -50,7 +50,7 @@ public class WbUIWin : MonoBehaviour
                 currentPopupIndex++;
             }
             // The native ad is not shown while a hero popup is open.
-            if (isADReady)
+            if (showNativeAd)
             {
                 WBManager.Instance.ShowNativeAd();
             }
