@@ -15,8 +15,8 @@ public class TutoZone : MonoBehaviour
     {
         // The once-only flag is keyed by this zone's GameObject name, so each zone fires at most
         // once.
-        string key = base.gameObject.name.ToString() + "_tuto";
-        if (PlayerPrefs.GetInt(key, 0) == 0 && (bool)other.GetComponent<PlayerControlleur>() && !other.GetComponent<PlayerControlleur>().isIA)
+        string key = base.gameObject.name + "_tuto";
+        if (PlayerPrefs.GetInt(key, 0) == 0 && other.GetComponent<PlayerControlleur>() && !other.GetComponent<PlayerControlleur>().isIA)
         {
             // A player already on the tutorial hero gets no hint, and the flag stays unset so the
             // zone can still trigger later.

@@ -32,7 +32,7 @@ public class WbUIWin : MonoBehaviour
         {
             Level cLevel = MonoBehaviourSingleton<LevelManager>.Instance.GetLevel();
             // Adds this level's share to the stored fill; at 100 or more a hero unlock is due.
-            float currentFillAmount = (float)(PlayerPrefs.GetInt(CURRENT_FILL_KEY, 0) + cLevel.ProgressUnlockHeroThisLevel);
+            float currentFillAmount = PlayerPrefs.GetInt(CURRENT_FILL_KEY, 0) + cLevel.ProgressUnlockHeroThisLevel;
             bool showNativeAd = true;
             // The fill is reset and the index moves on even if the ad is not ready, so that unlock
             // is passed over without a popup.
