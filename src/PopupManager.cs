@@ -40,7 +40,7 @@ public class PopupManager : MonoBehaviour
     private void Start()
     {
         DisableAllPopups();
-        _currentPopupIndex = PlayerPrefs.GetInt("CurrentPopupKey", 0);
+        _currentPopupIndex = PlayerPrefs.GetInt(CURRENT_POPUP_KEY, 0);
         // A saved index past the last popup means every hero is done, so the end popup is shown
         // from an empty fill.
         if (_currentPopupIndex >= _heroPopus.Length)
@@ -51,7 +51,7 @@ public class PopupManager : MonoBehaviour
         else
         {
             _currentPopup = _heroPopus[_currentPopupIndex];
-            int fillAmount = PlayerPrefs.GetInt("CurrentFillAmountKey", 0);
+            int fillAmount = PlayerPrefs.GetInt(CURRENT_FILL_AMOUNT_KEY, 0);
             DisplayPopup(_currentPopup, fillAmount);
         }
     }
@@ -96,8 +96,8 @@ public class PopupManager : MonoBehaviour
         }
         // Both keys are written on every call, so a fill that never completes leaves the saved
         // state unchanged.
-        PlayerPrefs.SetInt("CurrentPopupKey", _currentPopupIndex);
-        PlayerPrefs.SetInt("CurrentFillAmountKey", _currentFillAmount);
+        PlayerPrefs.SetInt(CURRENT_POPUP_KEY, _currentPopupIndex);
+        PlayerPrefs.SetInt(CURRENT_FILL_AMOUNT_KEY, _currentFillAmount);
         Debug.LogError(_currentPopupIndex);
     }
 }
